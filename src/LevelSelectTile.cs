@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Hexagon {
+	[RequireComponent(typeof(SpriteRenderer))]
+	public class LevelSelectTile : BaseMonoBehaviour {
+		public List<GameObject> children;
+	}
+}
