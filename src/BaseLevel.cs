@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using GFHexGrid;
+using static GFHexGrid;
 
 namespace Hexagon{
 	[System.Serializable]

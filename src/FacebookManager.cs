@@ -272,7 +272,7 @@ namespace Hexagon
 						// empty instead of keeping stale friends.
 						var dict = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
 						List<object> data;
-						if (dict.TryGetValue ("data", out data)) {
+						if (dict.TryGetValue ("data", out object raw) && (data = raw as List<object>) != null) {
 								List<FBFriend> fbFriends = new List<FBFriend> ();
 								data.ForEach (item => {
 										var itemDict = (Dictionary<string, object>)item;

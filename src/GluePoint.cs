@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Vectrosity;
-using DG.Tweening;
 
 namespace Hexagon
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Vectrosity;
 using HedgehogTeam.EasyTouch;
-using DG.Tweening;
 
 namespace Hexagon {
 	/// <summary>

@@ -135,7 +135,7 @@ namespace Hexagon
                 }
                 ObjectiveContainer.SetText(objectiveText);
 
-                if(levelManager.currentLevel.movesType == Level.TimeMoves.Moves)
+                if(levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
                 {
                     MovesTimeLabel.text = "Moves";
                     MovesTime.text = levelManager.currentLevel.numMoves.ToString();

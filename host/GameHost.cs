@@ -1,0 +1,102 @@
+// The short example that plays Unity's part: it creates the one GameObject with Main, runs frames
+// on simulated time, works the touch screen and says what the screen shows. The tests start the
+// game through it too.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Hexagon;
+using UnityEngine;
+
+namespace Host
+{
+    public static class GameHost
+    {
+        /// <summary>Starts the game as the player's device does: a new scene with Main in it.</summary>
+        public static Main Start()
+        {
+            EngineLoop.Reset();
+            Application.isPlaying = true;
+            Application.quitRequested = false;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Main main = new GameObject("Main").AddComponent<Main>();
+            EngineLoop.Frame();
+            return main;
+        }
+
+        public static void Wait(float seconds)
+        {
+            EngineLoop.Run(seconds);
+        }
+
+        /// <summary>The active object of that name (or ending in that path) that a finger can hit.</summary>
+        public static GameObject FindTappable(string name)
+        {
+            return Tappables().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name);
+        }
+
+        private static IEnumerable<GameObject> Tappables()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).Select(c => c.gameObject).Distinct();
+        }
+
+        public static Vector2 ScreenPoint(GameObject go)
+        {
+            Collider2D collider = go.GetComponents<Collider2D>().First(c => c.enabled);
+            Vector3 world = go.transform.TransformPoint(collider.offset);
+            return Camera.main.WorldToScreenPoint(world);
+        }
+
+        /// <summary>Puts a finger down on the object, lifts it, and waits for the button to spring back.</summary>
+        public static bool Tap(string name)
+        {
+            GameObject go = FindTappable(name);
+            if (go == null) return false;
+            TapAt(ScreenPoint(go));
+            return true;
+        }
+
+        public static void TapAt(Vector2 point)
+        {
+            TouchScreen.Press(point);
+            EngineLoop.Run(0.1f);
+            TouchScreen.Release();
+            EngineLoop.Run(0.6f);
+        }
+
+        /// <summary>Drags a finger from a screen point by (dx, dy) pixels in steps, then lifts it.</summary>
+        public static void Drag(Vector2 from, Vector2 by, int steps = 10)
+        {
+            TouchScreen.Press(from);
+            EngineLoop.Frame();
+            for (int i = 1; i <= steps; i++)
+            {
+                TouchScreen.MoveTo(from + by * ((float)i / steps));
+                EngineLoop.Frame();
+            }
+            TouchScreen.Release();
+            EngineLoop.Run(0.5f);
+        }
+
+        private static string Path(GameObject go)
+        {
+            var parts = new List<string>();
+            for (Transform t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name);
+            return string.Join("/", parts);
+        }
+
+        /// <summary>The texts that show and the objects a finger can hit, one per line.</summary>
+        public static string DescribeScreen()
+        {
+            var sb = new StringBuilder();
+            foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            {
+                if (string.IsNullOrEmpty(text.text) || text.transform.lossyScale.x == 0) continue;
+                sb.AppendLine("text   " + Path(text.gameObject) + ": " + text.text.Replace("\n", " "));
+            }
+            foreach (GameObject go in Tappables())
+                sb.AppendLine("button " + Path(go));
+            return sb.ToString();
+        }
+    }
+}

@@ -1,0 +1,55 @@
+// Starts the game and reads typed commands (see the README): time runs only while a command runs.
+using System;
+using System.Globalization;
+using System.IO;
+using Host;
+using UnityEngine;
+
+var prefs = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-prefs.txt");
+Debug.Output = Console.Out;
+PlayerPrefs.LoadFile(prefs);
+GameHost.Start();
+Console.WriteLine("Commands: screen, tap <name>, swipe <dx> [dy], drag <name> <dx> <dy>, wait <seconds>, quit");
+
+float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+string line;
+while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+{
+    string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    if (words.Length == 0) continue;
+    try
+    {
+        switch (words[0])
+        {
+            case "screen":
+                Console.Write(GameHost.DescribeScreen());
+                break;
+            case "tap":
+                if (!GameHost.Tap(string.Join(" ", words, 1, words.Length - 1))) Console.WriteLine("nothing to tap by that name");
+                break;
+            case "swipe":
+                GameHost.Drag(new Vector2(Screen.width / 2f, Screen.height / 2f), new Vector2(Number(words[1]), words.Length > 2 ? Number(words[2]) : 0));
+                break;
+            case "drag":
+                GameObject target = GameHost.FindTappable(words[1]);
+                if (target == null) Console.WriteLine("nothing to drag by that name");
+                else GameHost.Drag(GameHost.ScreenPoint(target), new Vector2(Number(words[2]), Number(words[3])));
+                break;
+            case "wait":
+                GameHost.Wait(Number(words[1]));
+                break;
+            case "quit":
+                Application.Quit();
+                break;
+            default:
+                Console.WriteLine("unknown command " + words[0]);
+                break;
+        }
+    }
+    catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+    {
+        Console.WriteLine("usage: " + words[0] + " needs a number");
+    }
+}
+EngineLoop.Quit();
+PlayerPrefs.SaveFile(prefs);

@@ -1,0 +1,9 @@
+namespace Hexagon
+{
+    /// <summary>
+    /// Sells power cards for gems.
+    /// </summary>
+    public class BuyPowercardScreen : BaseScreen
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level15_Tutorial : BaseTutorial
+    {
+    }
+}

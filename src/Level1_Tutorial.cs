@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level1_Tutorial : BaseTutorial
+    {
+    }
+}

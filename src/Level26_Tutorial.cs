@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level26_Tutorial : BaseTutorial
+    {
+    }
+}

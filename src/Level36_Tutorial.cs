@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level36_Tutorial : BaseTutorial
+    {
+    }
+}

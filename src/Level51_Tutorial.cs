@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level51_Tutorial : BaseTutorial
+    {
+    }
+}

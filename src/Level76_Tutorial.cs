@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class Level76_Tutorial : BaseTutorial
+    {
+    }
+}

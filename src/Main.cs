@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace Hexagon
+{
+    /// <summary>
+    /// The root of the game: shows the preloader, and when it is done brings in the game itself.
+    /// </summary>
+    public class Main : MonoSingleton<Main>
+    {
+        private GameObject _preloader;
+        private GameObject _game;
+
+        public Color gradientFirst;
+        public Color gradientSecond;
+
+        void Start()
+        {
+            _preloader = Instantiate(Resources.Load<GameObject>("Prefabs/Preloader"));
+        }
+
+        public void PreloadComplete()
+        {
+            Destroy(_preloader);
+            _game = Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
+        }
+
+        /// <summary>
+        /// Sets the two colours of the background gradient.
+        /// </summary>
+        public void SetGradient(Color first, Color second)
+        {
+            gradientFirst = first;
+            gradientSecond = second;
+        }
+    }
+}

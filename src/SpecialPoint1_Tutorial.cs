@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class SpecialPoint1_Tutorial : BaseTutorial
+    {
+    }
+}

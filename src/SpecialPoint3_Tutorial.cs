@@ -1,0 +1,6 @@
+namespace Hexagon
+{
+    public class SpecialPoint3_Tutorial : BaseTutorial
+    {
+    }
+}

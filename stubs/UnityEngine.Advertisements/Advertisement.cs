@@ -1,0 +1,52 @@
+// Unity Ads stand-in (plain stand-in, an ad service is not rebuilt): ready once Initialize was
+// called; Show reports Finished, unless a test sets NextResult.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+    public enum ShowResult
+    {
+        Failed,
+        Skipped,
+        Finished
+    }
+
+    public class ShowOptions
+    {
+        public Action<ShowResult> resultCallback;
+        public string gamerSid;
+    }
+
+    public static class Advertisement
+    {
+        public static bool isInitialized { get; private set; }
+
+        /// <summary>What the next Show reports; a test may set it.</summary>
+        public static ShowResult NextResult = ShowResult.Finished;
+
+        /// <summary>The placements shown, for a reader.</summary>
+        public static int ShowCount;
+
+        public static void Initialize(string gameId, bool testMode)
+        {
+            isInitialized = true;
+        }
+
+        public static bool IsReady() => isInitialized;
+
+        public static bool IsReady(string placementId) => isInitialized;
+
+        public static void Show(string placementId, ShowOptions options)
+        {
+            ShowCount++;
+            options?.resultCallback?.Invoke(NextResult);
+        }
+
+        internal static void Reset()
+        {
+            isInitialized = false;
+            NextResult = ShowResult.Finished;
+            ShowCount = 0;
+        }
+    }
+}
