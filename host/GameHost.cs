@@ -32,12 +32,19 @@ namespace Host
         /// <summary>The active object of that name (or ending in that path) that a finger can hit.</summary>
         public static GameObject FindTappable(string name)
         {
-            return Tappables().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name);
+            return Colliders().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name);
         }
 
+        /// <summary>Objects with an enabled collider that a finger on their centre would hit.</summary>
         private static IEnumerable<GameObject> Tappables()
         {
-            return UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).Select(c => c.gameObject).Distinct();
+            return Colliders().Where(g => HedgehogTeam.EasyTouch.EasyTouch.PickAt(ScreenPoint(g)) == g);
+        }
+
+        private static IEnumerable<GameObject> Colliders()
+        {
+            return UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && c.transform.lossyScale.x != 0)
+                .Select(c => c.gameObject).Distinct();
         }
 
         public static Vector2 ScreenPoint(GameObject go)
@@ -78,6 +85,13 @@ namespace Host
             EngineLoop.Run(0.5f);
         }
 
+        private static bool OnScreen(GameObject go)
+        {
+            Camera cam = Camera.main;
+            Vector3 v = cam.WorldToViewportPoint(go.transform.position);
+            return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1 && v.z > 0;
+        }
+
         private static string Path(GameObject go)
         {
             var parts = new List<string>();
@@ -91,10 +105,10 @@ namespace Host
             var sb = new StringBuilder();
             foreach (TextMesh text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
             {
-                if (string.IsNullOrEmpty(text.text) || text.transform.lossyScale.x == 0) continue;
+                if (string.IsNullOrEmpty(text.text) || text.transform.lossyScale.x == 0 || !OnScreen(text.gameObject)) continue;
                 sb.AppendLine("text   " + Path(text.gameObject) + ": " + text.text.Replace("\n", " "));
             }
-            foreach (GameObject go in Tappables())
+            foreach (GameObject go in Tappables().Where(OnScreen))
                 sb.AppendLine("button " + Path(go));
             return sb.ToString();
         }

@@ -22,6 +22,13 @@ namespace Hexagon
         {
             Destroy(_preloader);
             _game = Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
+
+            // Nothing else starts the store, analytics and Facebook.
+            GROWManager.Instance.Init();
+            AnalyticsManager.Instance.Init();
+            FacebookManager.Instance.InitFB();
+
+            FindObjectOfType<Header>().ShowIntro();
         }
 
         /// <summary>

@@ -75,21 +75,25 @@ namespace UnityEngine
             if (was != now && !isAsset) EngineLoop.ActivationChanged(this, now);
         }
 
+        /// <summary>
+        /// An active object by name; with "/" in it, a path whose last parts must match the object
+        /// and its parents (a leading "/" ties the first part to a root object).
+        /// </summary>
         public static GameObject Find(string name)
         {
+            bool rooted = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject root in EngineLoop.Roots())
+            foreach (GameObject go in EngineLoop.AllLiveObjects())
             {
-                if (!root.activeInHierarchy || root.name != parts[0]) continue;
-                Transform t = root.transform;
-                for (int i = 1; i < parts.Length && t != null; i++)
-                    t = t.children.FirstOrDefault(c => c.name == parts[i]);
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            if (parts.Length == 1)
-            {
-                foreach (GameObject go in EngineLoop.AllLiveObjects())
-                    if (go.name == name && go.activeInHierarchy) return go;
+                if (go.name != parts[parts.Length - 1] || !go.activeInHierarchy) continue;
+                Transform t = go.transform;
+                bool match = true;
+                for (int i = parts.Length - 2; i >= 0 && match; i--)
+                {
+                    t = t.parentField;
+                    match = t != null && t.name == parts[i];
+                }
+                if (match && (!rooted || t.parentField == null)) return go;
             }
             return null;
         }
