@@ -49,8 +49,8 @@ namespace Host
 
         public static Vector2 ScreenPoint(GameObject go)
         {
-            Collider2D collider = go.GetComponents<Collider2D>().First(c => c.enabled);
-            Vector3 world = go.transform.TransformPoint(collider.offset);
+            Collider2D collider = go.GetComponents<Collider2D>().FirstOrDefault(c => c.enabled);
+            Vector3 world = collider != null ? go.transform.TransformPoint(collider.offset) : go.transform.position;
             return Camera.main.WorldToScreenPoint(world);
         }
 
