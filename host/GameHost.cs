@@ -29,10 +29,16 @@ namespace Host
             EngineLoop.Run(seconds);
         }
 
-        /// <summary>The active object of that name (or ending in that path) that a finger can hit.</summary>
+        /// <summary>
+        /// The active object of that name (or ending in that path) with a collider; "name#n" picks
+        /// the n-th of several with one name, as the screen lists them.
+        /// </summary>
         public static GameObject FindTappable(string name)
         {
-            return Colliders().FirstOrDefault(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name);
+            int index = 1;
+            int hash = name.LastIndexOf('#');
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out index)) name = name.Substring(0, hash);
+            return Colliders().Where(g => g.name == name || Path(g).EndsWith("/" + name) || Path(g) == name).Skip(index - 1).FirstOrDefault();
         }
 
         /// <summary>Objects with an enabled collider that a finger on their centre would hit.</summary>
@@ -61,6 +67,23 @@ namespace Host
             if (go == null) return false;
             TapAt(ScreenPoint(go));
             return true;
+        }
+
+        /// <summary>Turns a finger around the object's centre by the given degrees (counter-clockwise).</summary>
+        public static void Turn(GameObject go, float degrees, int steps = 12)
+        {
+            Vector3 center = go.transform.position;
+            float radius = go.GetComponent<CircleCollider2D>().radius * go.transform.lossyScale.x * 0.6f;
+            Vector2 At(float a) => Camera.main.WorldToScreenPoint(center + new Vector3(Mathf.Cos(a * Mathf.Deg2Rad), Mathf.Sin(a * Mathf.Deg2Rad)) * radius);
+            TouchScreen.Press(At(0));
+            EngineLoop.Frame();
+            for (int i = 1; i <= steps; i++)
+            {
+                TouchScreen.MoveTo(At(degrees * i / steps));
+                EngineLoop.Frame();
+            }
+            TouchScreen.Release();
+            EngineLoop.Run(0.5f);
         }
 
         public static void TapAt(Vector2 point)
@@ -108,8 +131,16 @@ namespace Host
                 if (string.IsNullOrEmpty(text.text) || text.transform.lossyScale.x == 0 || !OnScreen(text.gameObject)) continue;
                 sb.AppendLine("text   " + Path(text.gameObject) + ": " + text.text.Replace("\n", " "));
             }
-            foreach (GameObject go in Tappables().Where(OnScreen))
-                sb.AppendLine("button " + Path(go));
+            var seen = new Dictionary<string, int>();
+            foreach (GameObject go in Colliders())
+            {
+                seen[go.name] = seen.TryGetValue(go.name, out int n) ? n + 1 : 1;
+                if (!OnScreen(go) || !Tappables().Contains(go)) continue;
+                string name = seen[go.name] > 1 || Colliders().Count(g => g.name == go.name) > 1 ? go.name + "#" + seen[go.name] : Path(go);
+                Point point = go.GetComponent<Point>();
+                if (point != null && point.pointData != null) sb.AppendLine("point  " + name + " " + point.pointData.Category + " " + point.pointData.Type);
+                else sb.AppendLine((go.GetComponent<Tile>() != null ? "tile   " : "button ") + name);
+            }
             return sb.ToString();
         }
     }

@@ -9,7 +9,7 @@ var prefs = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-prefs.txt");
 Debug.Output = Console.Out;
 PlayerPrefs.LoadFile(prefs);
 GameHost.Start();
-Console.WriteLine("Commands: screen, tap <name>, swipe <dx> [dy], drag <name> <dx> <dy>, wait <seconds>, quit");
+Console.WriteLine("Commands: screen, tap <name>, swipe <dx> [dy], drag <name> <dx> <dy>, turn <name> <degrees>, wait <seconds>, quit");
 
 float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 string line;
@@ -34,6 +34,11 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
                 GameObject target = GameHost.FindTappable(words[1]);
                 if (target == null) Console.WriteLine("nothing to drag by that name");
                 else GameHost.Drag(GameHost.ScreenPoint(target), new Vector2(Number(words[2]), Number(words[3])));
+                break;
+            case "turn":
+                GameObject tile = GameHost.FindTappable(words[1]);
+                if (tile == null) Console.WriteLine("nothing to turn by that name");
+                else GameHost.Turn(tile, Number(words[2]));
                 break;
             case "wait":
                 GameHost.Wait(Number(words[1]));
