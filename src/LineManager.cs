@@ -304,6 +304,12 @@ namespace Hexagon
         /// </summary>
         private void AddScore(List<Point> points, Vector3 position)
         {
+            // Lines cleared while the level is built are not the player's.
+            if (levelManager.isCreatingLevel)
+            {
+                return;
+            }
+
             int score = points.Sum(p => p.pointData.Score);
             MonoSingleton<ScoreManager>.Instance.AddScore(score, position, points[0].pointData.GetFillColor());
         }

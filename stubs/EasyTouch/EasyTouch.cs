@@ -1,6 +1,8 @@
 // EasyTouch stand-in (working replacement, written from the game's calls): a hidden MonoBehaviour
 // reads the touch screen device each frame and raises On_TouchStart, On_TouchDown (each frame held),
-// On_TouchUp, On_SimpleTap (a short touch that did not swipe), On_SwipeStart/On_Swipe/On_SwipeEnd.
+// On_TouchUp, On_SimpleTap (a short touch that did not move), and On_SwipeStart/On_Swipe/On_SwipeEnd
+// for a finger that moves after landing on no object (one that lands on an object drags it, and
+// the game listens to no drag events).
 // pickedObject is the object of the enabled 2D collider under the finger nearest the camera, so an
 // overlay blocks what lies under it. SetEnabled(false) stops the events.
 using UnityEngine;
@@ -55,6 +57,8 @@ namespace HedgehogTeam.EasyTouch
 
         private bool _wasDown;
         private bool _swiping;
+        private bool _moved;
+        private bool _onObject;
         private Vector2 _start;
         private Vector2 _last;
         private float _startTime;
@@ -152,15 +156,19 @@ namespace HedgehogTeam.EasyTouch
                 _start = _last = pos;
                 _startTime = Time.time;
                 _swiping = false;
-                _touchStart?.Invoke(Make(pos));
+                _moved = false;
+                Gesture start = Make(pos);
+                _onObject = start.pickedObject != null;
+                _touchStart?.Invoke(start);
             }
             else if (down)
             {
                 _touchDown?.Invoke(Make(pos));
-                if (!_swiping && (pos - _start).magnitude > SwipeThreshold)
+                if (!_moved && (pos - _start).magnitude > SwipeThreshold)
                 {
-                    _swiping = true;
-                    _swipeStart?.Invoke(Make(pos));
+                    _moved = true;
+                    _swiping = !_onObject;
+                    if (_swiping) _swipeStart?.Invoke(Make(pos));
                 }
                 if (_swiping && pos != _last) _swipe?.Invoke(Make(pos));
             }
@@ -169,8 +177,9 @@ namespace HedgehogTeam.EasyTouch
                 Gesture g = Make(pos);
                 if (_swiping) _swipeEnd?.Invoke(g);
                 _touchUp?.Invoke(g);
-                if (!_swiping && Time.time - _startTime <= TapTime) _simpleTap?.Invoke(Make(pos));
+                if (!_moved && Time.time - _startTime <= TapTime) _simpleTap?.Invoke(Make(pos));
                 _swiping = false;
+                _moved = false;
             }
             _wasDown = down;
             _last = pos;

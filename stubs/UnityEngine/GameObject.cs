@@ -177,13 +177,8 @@ namespace UnityEngine
 
         internal IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy && !isAsset)
-            {
-                // Unity still looks at the object it is asked on.
-                foreach (Component c in components)
-                    if (type.IsInstanceOfType(c) && c) yield return c;
-                yield break;
-            }
+            // As current Unity does: the object asked is always searched, and below it only
+            // children that are active themselves (unless inactive ones are asked for).
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && c) yield return c;
             foreach (Transform child in _transform.children.ToList())

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Hexagon;
 using Host;
@@ -11,7 +12,15 @@ namespace Hexagon.Tests
         public static void Start()
         {
             PlayerPrefs.DeleteAll();
+            UnityEngine.Random.InitState(7);
             GameHost.Start();
+        }
+
+        /// <summary>Runs the game until the condition holds, for at most the given seconds.</summary>
+        public static void WaitFor(System.Func<bool> condition, float seconds = 20f)
+        {
+            for (float t = 0; t < seconds && !condition(); t += EngineLoop.FrameStep) EngineLoop.Frame();
+            Xunit.Assert.True(condition(), "waited " + seconds + " s in vain");
         }
 
         /// <summary>Through the loading screen and the intro (skipped) to the title.</summary>
@@ -57,5 +66,97 @@ namespace Hexagon.Tests
         }
 
         public static int Gems => Soomla.Store.StoreInventory.GetItemBalance("coin_currency");
+
+        public static GameObject LevelButton(string number)
+        {
+            return Object.FindObjectsOfType<LevelButton>().First(b => b.GetComponentInChildren<TextMesh>().text == number).gameObject;
+        }
+
+        /// <summary>From the map into the chapter, then the level's briefing.</summary>
+        public static void ToBriefing(int chapter, string level)
+        {
+            Tap(Chapter(chapter).ChapterButtonGuide.name + "(Clone)");
+            Tap("StartButton");
+            GameHost.Wait(3f);
+            GameHost.TapAt(GameHost.ScreenPoint(LevelButton(level)));
+            WaitFor(() => ScreenManager.Instance.levelStartScreen.gameObject.activeSelf);
+            GameHost.Wait(1f);
+        }
+
+        /// <summary>A new game, straight to playing a level of chapter 1 ("1" is Level0001).</summary>
+        public static LevelManager ToLevel(string level = "1")
+        {
+            ToMap();
+            ToBriefing(0, level);
+            Tap("StartButton");
+            GameHost.Wait(2f);
+            return LevelManager.Instance;
+        }
+
+        /// <summary>Starts the game again with the saved progress kept, and plays Level0001.</summary>
+        public static LevelManager ToLevelKeepingProgress()
+        {
+            GameHost.Start();
+            GameHost.Wait(4f);
+            Tap("SkipButton");
+            GameHost.Wait(1f);
+            Tap("BtnStart");
+            GameHost.Wait(2f);
+            GameHost.TapAt(GameHost.ScreenPoint(LevelButton("1")));
+            WaitFor(() => ScreenManager.Instance.levelStartScreen.gameObject.activeSelf);
+            GameHost.Wait(1f);
+            Tap("StartButton");
+            GameHost.Wait(2f);
+            return LevelManager.Instance;
+        }
+
+        public static Point[] Points => Object.FindObjectsOfType<Point>();
+
+        public static Tile[] Tiles => Object.FindObjectsOfType<Tile>();
+
+        /// <summary>The points on the corners next to this one.</summary>
+        public static List<Point> Neighbours(Point point)
+        {
+            return Points.Where(p => p != point && Vector2.Distance(p.transform.position, point.transform.position) < LevelManager.Instance.grid.radius + 0.5f).ToList();
+        }
+
+        /// <summary>
+        /// Colours the board so that no two neighbours match (the corners of a honeycomb split
+        /// into two sets), then gives the listed points the first colour.
+        /// </summary>
+        public static void Paint(params Point[] chain)
+        {
+            var colour = new Dictionary<Point, Point.Category>();
+            var queue = new Queue<Point>();
+            foreach (Point start in Points)
+            {
+                if (colour.ContainsKey(start)) continue;
+                colour[start] = Point.Category.Category2;
+                queue.Enqueue(start);
+                while (queue.Count > 0)
+                {
+                    Point p = queue.Dequeue();
+                    foreach (Point n in Neighbours(p).Where(n => !colour.ContainsKey(n)))
+                    {
+                        colour[n] = colour[p] == Point.Category.Category2 ? Point.Category.Category3 : Point.Category.Category2;
+                        queue.Enqueue(n);
+                    }
+                }
+            }
+            foreach (var pair in colour) pair.Key.pointData.Category = pair.Value;
+            foreach (Point p in chain) p.pointData.Category = Point.Category.Category1;
+        }
+
+        /// <summary>A path of neighbouring points of the given length, around the tile's corners.</summary>
+        public static Point[] Chain(Tile tile, int length)
+        {
+            List<Point> corners = Points.Where(p => Vector2.Distance(p.transform.position, tile.transform.position) < LevelManager.Instance.grid.radius + 0.5f).ToList();
+            var chain = new List<Point> { corners[0] };
+            while (chain.Count < length) chain.Add(Neighbours(chain.Last()).First(n => corners.Contains(n) && !chain.Contains(n)));
+            return chain.ToArray();
+        }
+
+        /// <summary>The tile in the middle of the board.</summary>
+        public static Tile MiddleTile => Tiles.OrderBy(t => t.transform.position.magnitude).First();
     }
 }
