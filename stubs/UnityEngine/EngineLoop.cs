@@ -67,7 +67,9 @@ namespace UnityEngine
         /// <summary>Ends the scene: every object is destroyed and the simulated clock restarts.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in Live.Where(g => g.transform.parentField == null).ToList()) DestroyNow(go);
+            // Objects made while the scene is torn down (by OnDestroy code) go with it too.
+            for (int pass = 0; pass < 10 && Live.Count > 0; pass++)
+                foreach (GameObject go in Live.Where(g => g.transform.parentField == null).ToList()) DestroyNow(go);
             Live.Clear();
             Behaviours.Clear();
             Awakened.Clear();

@@ -147,13 +147,43 @@ namespace Hexagon.Tests
             foreach (Point p in chain) p.pointData.Category = Point.Category.Category1;
         }
 
-        /// <summary>A path of neighbouring points of the given length, around the tile's corners.</summary>
+        /// <summary>
+        /// A path of neighbouring points of the given length, around the tile's corners first and
+        /// on over the board.
+        /// </summary>
         public static Point[] Chain(Tile tile, int length)
         {
             List<Point> corners = Points.Where(p => Vector2.Distance(p.transform.position, tile.transform.position) < LevelManager.Instance.grid.radius + 0.5f).ToList();
             var chain = new List<Point> { corners[0] };
-            while (chain.Count < length) chain.Add(Neighbours(chain.Last()).First(n => corners.Contains(n) && !chain.Contains(n)));
+            while (chain.Count < length)
+            {
+                List<Point> next = Neighbours(chain.Last()).Where(n => !chain.Contains(n)).OrderBy(n => corners.Contains(n) ? 0 : 1).ToList();
+                chain.Add(next.First(n => Neighbours(n).Count(m => chain.Contains(m)) == 1));
+            }
             return chain.ToArray();
+        }
+
+        /// <summary>A new game with chapter 1 done and chapter 2 owned, playing one of its levels.</summary>
+        public static LevelManager ToChapterTwo(string level)
+        {
+            ToMap();
+            CompleteChapter(0);
+            foreach (LevelConfig config in Chapter(1).LevelList.Where(l => string.CompareOrdinal(l.Name, "Level00" + level) < 0))
+            {
+                PlayerPrefs.SetInt(config.Name + "_completed", 1);
+            }
+            Soomla.Store.StoreInventory.GiveItem("Chapter02", 1);
+            ToBriefing(1, level);
+            Tap("StartButton");
+            GameHost.Wait(2f);
+            return LevelManager.Instance;
+        }
+
+        /// <summary>Turns a tile and lets the move play out.</summary>
+        public static void Turn(Tile tile, float degrees = 120f, float wait = 4f)
+        {
+            GameHost.Turn(tile.gameObject, degrees);
+            GameHost.Wait(wait);
         }
 
         /// <summary>The tile in the middle of the board.</summary>
