@@ -44,6 +44,7 @@ namespace Hexagon
             if (_timerStartTime > System.DateTime.Now)
             {
                 _timerStartTime = System.DateTime.Now;
+                PlayerPrefs.SetString("timerStartTime", _timerStartTime.ToBinary().ToString());
             }
         }
 
