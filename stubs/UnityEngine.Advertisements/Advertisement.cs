@@ -1,5 +1,5 @@
 // Unity Ads stand-in (plain stand-in, an ad service is not rebuilt): ready once Initialize was
-// called; Show reports Finished, unless a test sets NextResult.
+// called (unless a test clears Ready); Show reports Finished, unless a test sets NextResult.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -19,10 +19,18 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
+        static Advertisement()
+        {
+            EngineLoop.OnReset += Reset;
+        }
+
         public static bool isInitialized { get; private set; }
 
         /// <summary>What the next Show reports; a test may set it.</summary>
         public static ShowResult NextResult = ShowResult.Finished;
+
+        /// <summary>Whether an ad is there to show once initialised; a test may clear it.</summary>
+        public static bool Ready = true;
 
         /// <summary>The placements shown, for a reader.</summary>
         public static int ShowCount;
@@ -34,7 +42,7 @@ namespace UnityEngine.Advertisements
 
         public static bool IsReady() => isInitialized;
 
-        public static bool IsReady(string placementId) => isInitialized;
+        public static bool IsReady(string placementId) => isInitialized && Ready;
 
         public static void Show(string placementId, ShowOptions options)
         {
@@ -46,6 +54,7 @@ namespace UnityEngine.Advertisements
         {
             isInitialized = false;
             NextResult = ShowResult.Finished;
+            Ready = true;
             ShowCount = 0;
         }
     }

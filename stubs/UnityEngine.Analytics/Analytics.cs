@@ -11,6 +11,11 @@ namespace UnityEngine.Analytics
 
     public static class Analytics
     {
+        static Analytics()
+        {
+            EngineLoop.OnReset += Recorded.Clear;
+        }
+
         /// <summary>Each event as (name, values); a transaction is named "Transaction".</summary>
         public static readonly List<KeyValuePair<string, IDictionary<string, object>>> Recorded = new List<KeyValuePair<string, IDictionary<string, object>>>();
 
