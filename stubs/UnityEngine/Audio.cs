@@ -12,13 +12,20 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
+        private float _volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
         public float pitch = 1f;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         private bool _playing;
         private float _startAt;
+
+        /// <summary>Kept between 0 and 1, as Unity keeps it.</summary>
+        public float volume
+        {
+            get { return _volume; }
+            set { _volume = Mathf.Clamp01(value); }
+        }
 
         /// <summary>Playing, unless a clip that does not loop has run out.</summary>
         public bool isPlaying
