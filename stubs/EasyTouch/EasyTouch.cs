@@ -108,22 +108,7 @@ namespace HedgehogTeam.EasyTouch
         /// <summary>The object under a screen point: the enabled 2D collider nearest the camera.</summary>
         public static GameObject PickAt(Vector2 screenPosition)
         {
-            Camera cam = Camera.main;
-            if (!cam) return null;
-            Vector2 world = cam.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
-            GameObject best = null;
-            float bestZ = float.MaxValue;
-            foreach (Collider2D c in Physics2D.Colliders(~(1 << 2)))
-            {
-                if (!c.Contains(world)) continue;
-                float z = c.transform.position.z;
-                if (z < bestZ)
-                {
-                    bestZ = z;
-                    best = c.gameObject;
-                }
-            }
-            return best;
+            return Physics2D.PickAt(screenPosition);
         }
 
         private Gesture Make(Vector2 pos)

@@ -293,6 +293,21 @@ namespace UnityEngine
                 .Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0);
         }
 
+        /// <summary>
+        /// The object a finger at this screen point hits: the enabled 2D collider under it nearest
+        /// the camera (layer "Ignore Raycast" left out), so an overlay blocks what lies under it.
+        /// </summary>
+        public static GameObject PickAt(Vector2 screenPosition)
+        {
+            Camera cam = Camera.main;
+            if (!cam) return null;
+            Vector2 world = cam.ScreenToWorldPoint(new Vector3(screenPosition.x, screenPosition.y, 0));
+            Collider2D best = null;
+            foreach (Collider2D c in Colliders(~(1 << 2)))
+                if (c.Contains(world) && (best == null || c.transform.position.z < best.transform.position.z)) best = c;
+            return best ? best.gameObject : null;
+        }
+
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = AllLayers)
         {
             return Colliders(layerMask).Where(c => c.OverlapsCircle(point, radius)).ToArray();
