@@ -1,7 +1,8 @@
 // Facebook SDK stand-in (plain stand-in: a sign-in service is not rebuilt). One local account:
-// Init and login succeed at once, the Graph paths the game asks for are answered from what the
-// account holds (its first name and id, the friends and app requests a test adds, the requests and
-// posts the game sends), with no network. Facebook.MiniJSON.Json is a working JSON reader.
+// Init and login succeed, the Graph paths the game asks for are answered from what the account
+// holds (its first name and id, the friends and app requests a test adds, the requests and posts
+// the game sends), with no network. As the SDK does, results come back later, on the next frame.
+// Facebook.MiniJSON.Json is a working JSON reader.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -114,6 +115,28 @@ namespace Facebook.Unity
         }
     }
 
+    /// <summary>Hands the SDK's results to the game on the next frame.</summary>
+    public class FacebookCallbacks : UnityEngine.MonoBehaviour
+    {
+        private static FacebookCallbacks _instance;
+        private static readonly List<Action> Pending = new List<Action>();
+
+        internal static void Later(Action callback)
+        {
+            if (!_instance) _instance = new UnityEngine.GameObject("~Facebook").AddComponent<FacebookCallbacks>();
+            Pending.Add(callback);
+        }
+
+        internal static void Clear() => Pending.Clear();
+
+        private void Update()
+        {
+            Action[] due = Pending.ToArray();
+            Pending.Clear();
+            foreach (Action callback in due) callback();
+        }
+    }
+
     public static class FB
     {
         public static bool IsInitialized { get; internal set; }
@@ -123,12 +146,13 @@ namespace Facebook.Unity
         static FB()
         {
             UnityEngine.EngineLoop.OnReset += FacebookAccount.Reset;
+            UnityEngine.EngineLoop.OnReset += FacebookCallbacks.Clear;
         }
 
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             IsInitialized = true;
-            onInitComplete?.Invoke();
+            if (onInitComplete != null) FacebookCallbacks.Later(() => onInitComplete());
         }
 
         private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
@@ -136,7 +160,8 @@ namespace Facebook.Unity
             if (AccessToken.CurrentAccessToken == null) AccessToken.CurrentAccessToken = new AccessToken { UserId = FacebookAccount.Id };
             foreach (string p in permissions ?? Enumerable.Empty<string>())
                 if (!AccessToken.CurrentAccessToken._permissions.Contains(p)) AccessToken.CurrentAccessToken._permissions.Add(p);
-            callback?.Invoke(new Result { RawResult = Json(new Dictionary<string, object> { { "user_id", FacebookAccount.Id }, { "granted_permissions", string.Join(",", AccessToken.CurrentAccessToken.Permissions) } }) });
+            var result = new Result { RawResult = Json(new Dictionary<string, object> { { "user_id", FacebookAccount.Id }, { "granted_permissions", string.Join(",", AccessToken.CurrentAccessToken.Permissions) } }) };
+            if (callback != null) FacebookCallbacks.Later(() => callback(result));
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) => LogIn(permissions, callback);
@@ -150,7 +175,7 @@ namespace Facebook.Unity
 
         public static void GetAppLink(FacebookDelegate<IAppLinkResult> callback)
         {
-            callback?.Invoke(new Result { RawResult = "{}", Url = "" });
+            if (callback != null) FacebookCallbacks.Later(() => callback(new Result { RawResult = "{}", Url = "" }));
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -164,7 +189,7 @@ namespace Facebook.Unity
             if (!IsLoggedIn)
             {
                 result.Error = "An active access token must be used to query information about the current user.";
-                callback?.Invoke(result);
+                if (callback != null) FacebookCallbacks.Later(() => callback(result));
                 return;
             }
             string path = query.Split('?')[0];
@@ -194,7 +219,7 @@ namespace Facebook.Unity
                 result.RawResult = Json(new Dictionary<string, object> { { "success", true } });
             }
             else result.Error = "Unsupported path " + query;
-            callback?.Invoke(result);
+            if (callback != null) FacebookCallbacks.Later(() => callback(result));
         }
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters, IEnumerable<string> excludeIds, int? maxRecipients, string data, string title, FacebookDelegate<IAppRequestResult> callback)
@@ -212,12 +237,13 @@ namespace Facebook.Unity
             List<string> recipients = (to ?? FacebookAccount.Friends.Select(f => f.Key)).ToList();
             FacebookAccount.SentRequests.Add((message, action, recipients));
             string id = FacebookAccount.NewId();
-            callback?.Invoke(new Result
+            var result = new Result
             {
                 RequestID = id,
                 To = recipients,
                 RawResult = Json(new Dictionary<string, object> { { "request", id }, { "to", string.Join(",", recipients) } })
-            });
+            };
+            if (callback != null) FacebookCallbacks.Later(() => callback(result));
         }
 
         public static void LogAppEvent(string logEvent)

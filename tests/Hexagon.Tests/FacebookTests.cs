@@ -121,6 +121,7 @@ namespace Hexagon.Tests
             FacebookAccount.Requests.Add(("901", "301", "Carla", "send"));
             ScreenManager.Instance.ToggleLevelSelect(false);
             ScreenManager.Instance.ToggleLevelSelect(true);
+            GameHost.Wait(0.2f);
 
             Assert.Equal(4, LifeManager.Instance.currentLives);
             Assert.Contains("901", FacebookAccount.Deleted);
@@ -129,6 +130,7 @@ namespace Hexagon.Tests
             FacebookAccount.Requests.Add(("902", "302", "Dirk", "askfor"));
             ScreenManager.Instance.ToggleLevelSelect(false);
             ScreenManager.Instance.ToggleLevelSelect(true);
+            GameHost.Wait(0.2f);
             Assert.True(ScreenManager.Instance.sendLivesScreen.gameObject.activeSelf);
             Assert.Contains("Dirk is lost!", GameHost.DescribeScreen());
 
