@@ -114,7 +114,7 @@ namespace Hexagon.Tests
         private static LevelManager ToPowerCardLevel()
         {
             Play.ToMap();
-            foreach (string name in new[] { "Level0001", "Level0002", "Level0003", "Level0004" }) PlayerPrefs.SetInt(name + "_completed", 1);
+            Play.CompleteChapter(0);
             Play.ToBriefing(0, "15");
             Play.Tap("StartButton");
             GameHost.Wait(2f);

@@ -46,7 +46,7 @@ namespace Hexagon.Tests
         {
             Play.ToMap();
             Assert.Equal(2, Object.FindObjectsOfType<ChapterButton>().Length);
-            Assert.Equal(9, Object.FindObjectsOfType<LevelButton>().Length);
+            Assert.Equal(13, Object.FindObjectsOfType<LevelButton>().Length);
             Assert.True(Play.ChapterButton(1).GetComponent<ChapterButton>().lockButton.activeSelf);
 
             Transform map = Play.Find<LevelSelect>().transform;
