@@ -1,7 +1,10 @@
 // UniRate stand-in (working replacement, written from the game's calls): counts uses and days
-// since the first launch, says when to prompt for a rating, remembers a rating or a reminder, and
-// receives the two messages the rate screen sends by name.
+// since the first launch, says when to prompt for a rating (and raises OnPromptedForRating when it
+// says yes, as the game then shows its rate screen), remembers a rating or a reminder, and receives
+// the two messages the rate screen sends by name; their events come on the next frame, as the
+// store page's answer would.
 using System;
+using System.Collections;
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -57,14 +60,12 @@ public class UniRate : MonoBehaviour
 
     public bool ShouldPromptForRating()
     {
-        if (PlayerPrefs.GetInt(RatedKey, 0) == 1) return false;
-        if (PlayerPrefs.HasKey(RemindKey)) return (Now() - Read(RemindKey)).TotalDays >= remindPeriod;
-        return usesCount >= usesUntilPrompt && (Now() - Read(FirstUseKey)).TotalDays >= daysUntilPrompt;
-    }
-
-    public void PromptIfNetworkAvailable()
-    {
-        if (ShouldPromptForRating()) OnPromptedForRating?.Invoke();
+        bool prompt;
+        if (PlayerPrefs.GetInt(RatedKey, 0) == 1) prompt = false;
+        else if (PlayerPrefs.HasKey(RemindKey)) prompt = (Now() - Read(RemindKey)).TotalDays >= remindPeriod;
+        else prompt = usesCount >= usesUntilPrompt && (Now() - Read(FirstUseKey)).TotalDays >= daysUntilPrompt;
+        if (prompt) OnPromptedForRating?.Invoke();
+        return prompt;
     }
 
     public void Reset()
@@ -78,13 +79,20 @@ public class UniRate : MonoBehaviour
     private void UniRateUserWantToRate()
     {
         PlayerPrefs.SetInt(RatedKey, 1);
-        OnUserAttemptToRate?.Invoke();
         Application.OpenURL("market://details?id=" + "app");
+        StartCoroutine(NextFrame(() => OnUserAttemptToRate?.Invoke()));
+    }
+
+    private static IEnumerator NextFrame(Action action)
+    {
+        yield return null;
+        action();
     }
 
     private void UniRateUserWantRemind()
     {
+        PlayerPrefs.DeleteKey(RatedKey);
         PlayerPrefs.SetString(RemindKey, Now().ToBinary().ToString());
-        OnUserWantReminderToRate?.Invoke();
+        StartCoroutine(NextFrame(() => OnUserWantReminderToRate?.Invoke()));
     }
 }
