@@ -24,6 +24,50 @@ namespace Host
             return main;
         }
 
+        /// <summary>
+        /// The level editor's edit mode (the game is not playing): the level is laid out at once
+        /// and its tiles and points are described, one per line.
+        /// </summary>
+        public static string Edit(string levelPath)
+        {
+            EngineLoop.Reset();
+            Application.isPlaying = false;
+            try
+            {
+                new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>().transform.position = new Vector3(0, 0, -100);
+                LevelManager levelManager = new GameObject("LevelManager").AddComponent<LevelManager>();
+                levelManager.CreateLevel(Resources.Load<BaseLevel>(levelPath));
+                var sb = new StringBuilder();
+                foreach (Tile tile in UnityEngine.Object.FindObjectsOfType<Tile>())
+                    sb.AppendLine("tile  " + tile.TileData.GetType().Name + " at " + tile.transform.position);
+                foreach (Point point in UnityEngine.Object.FindObjectsOfType<Point>())
+                    sb.AppendLine("point " + point.pointData.GetType().Name + " " + point.pointData.Category + " at " + point.transform.position);
+                return sb.ToString();
+            }
+            finally
+            {
+                Application.isPlaying = true;
+            }
+        }
+
+        /// <summary>
+        /// The level editor's play mode: the game's objects with a HexagonLevelEditor beside them,
+        /// and the level built at once; play starts by itself.
+        /// </summary>
+        public static HexagonLevelEditor PlayTest(string levelPath)
+        {
+            EngineLoop.Reset();
+            Application.isPlaying = true;
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
+            HexagonLevelEditor editor = new GameObject("HexagonLevelEditor").AddComponent<HexagonLevelEditor>();
+            EngineLoop.Frame();
+            GROWManager.Instance.Init();
+            ScreenManager.Instance.ToggleLevelSelect(false);
+            GameObject.Find("Loader").SetActive(false);
+            LevelManager.Instance.CreateLevel(Resources.Load<BaseLevel>(levelPath));
+            return editor;
+        }
+
         public static void Wait(float seconds)
         {
             EngineLoop.Run(seconds);

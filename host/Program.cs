@@ -1,4 +1,6 @@
 // Starts the game and reads typed commands (see the README): time runs only while a command runs.
+// "--edit <level>" lays a level out in the level editor's edit mode and prints it; "--play
+// <level>" play-tests it with the level editor.
 using System;
 using System.Globalization;
 using System.IO;
@@ -8,7 +10,13 @@ using UnityEngine;
 var prefs = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-prefs.txt");
 Debug.Output = Console.Out;
 PlayerPrefs.LoadFile(prefs);
-GameHost.Start();
+if (args.Length == 2 && args[0] == "--edit")
+{
+    Console.Write(GameHost.Edit(args[1]));
+    return;
+}
+if (args.Length == 2 && args[0] == "--play") GameHost.PlayTest(args[1]);
+else GameHost.Start();
 Console.WriteLine("Commands: screen, tap <name>, swipe <dx> [dy], drag <name> <dx> <dy>, turn <name> <degrees>, wait <seconds>, quit");
 
 float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);

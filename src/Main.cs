@@ -15,6 +15,12 @@ namespace Hexagon
 
         void Start()
         {
+            // The level editor's scene holds the game's objects already, so nothing is preloaded.
+            if (FindObjectOfType<HexagonLevelEditor>() != null)
+            {
+                return;
+            }
+
             _preloader = Instantiate(Resources.Load<GameObject>("Prefabs/Preloader"));
         }
 

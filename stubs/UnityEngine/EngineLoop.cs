@@ -76,6 +76,7 @@ namespace UnityEngine
             Started.Clear();
             DestroyQueue.Clear();
             Exceptions.Clear();
+            Debug.Lines.Clear();
             Coroutines.Clear();
             Time.ResetClock();
             FrameCount = 0;
