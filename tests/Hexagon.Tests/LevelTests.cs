@@ -166,6 +166,27 @@ namespace Hexagon.Tests
         }
 
         [Fact]
+        public void The_display_shows_score_stars_moves_level_and_landscapes()
+        {
+            LevelManager level = Play.ToLevel();
+            ScoreMeter meter = Play.Find<ScoreMeter>();
+            Assert.NotNull(Play.Find<LevelLandscape>());
+            string screen = GameHost.DescribeScreen();
+            Assert.Contains("levelText: Trial 1", screen);
+            Assert.Contains("Amount: 10", screen);
+            Assert.False(meter.transform.Find("1Star").gameObject.activeSelf);
+
+            ScoreManager.Instance.AddScore(450, Vector3.zero, Color.white);
+            GameHost.Wait(4f);
+
+            Assert.Contains("scoreText: 450", GameHost.DescribeScreen());
+            Assert.True(meter.transform.Find("1Star").gameObject.activeSelf);
+            Assert.True(meter.transform.Find("2Stars").gameObject.activeSelf);
+            Assert.False(meter.transform.Find("3Stars").gameObject.activeSelf);
+            Assert.Equal(450f / 800f, meter.transform.Find("Fill").localScale.y, 3);
+        }
+
+        [Fact]
         public void Ten_points_per_move_left_are_added_when_the_score_is_saved()
         {
             LevelManager level = Play.ToLevel();
