@@ -8,10 +8,12 @@ namespace Hexagon
     public class Main : MonoSingleton<Main>
     {
         private GameObject _preloader;
-        private GameObject _game;
 
-        public Color gradientFirst;
-        public Color gradientSecond;
+        /// <summary>
+        /// The background behind everything, coloured from its top to its bottom half.
+        /// </summary>
+        public SpriteRenderer BackgroundTop;
+        public SpriteRenderer BackgroundBottom;
 
         void Start()
         {
@@ -27,7 +29,7 @@ namespace Hexagon
         public void PreloadComplete()
         {
             Destroy(_preloader);
-            _game = Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
+            Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
 
             // Nothing else starts the store, analytics and Facebook.
             GROWManager.Instance.Init();
@@ -42,8 +44,8 @@ namespace Hexagon
         /// </summary>
         public void SetGradient(Color first, Color second)
         {
-            gradientFirst = first;
-            gradientSecond = second;
+            BackgroundTop.color = first;
+            BackgroundBottom.color = second;
         }
     }
 }

@@ -1,8 +1,8 @@
 // Unity stand-in (plain stand-in): the frame loop on simulated time. The host and the tests run
 // frames; each frame advances Time.time by a fixed step scaled by Time.timeScale and sends the
 // messages Unity sends (Awake, OnEnable, Start before the first Update, FixedUpdate, Update,
-// LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationQuit), found by reflection. Nothing waits on
-// the wall clock.
+// LateUpdate, OnGUI, OnDisable, OnDestroy, OnApplicationQuit), found by reflection, and moves 2D
+// bodies by their velocity after FixedUpdate. Nothing waits on the wall clock.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,6 +49,7 @@ namespace UnityEngine
                 else Call(b, start);
             }
             Send("FixedUpdate");
+            foreach (Object body in FindLive(typeof(Rigidbody2D)).ToList()) ((Rigidbody2D)body).Step();
             Send("Update");
             Coroutines.Tick(false);
             Send("LateUpdate");

@@ -21,6 +21,7 @@ namespace Hexagon.Tests
             Assert.Contains("MovesTime: 10", screen);
             Assert.Equal(7, Play.Tiles.Length);
             Assert.Equal(24, Play.Points.Length);
+            Assert.Equal((Color)Play.Chapter(0).ChapterGradientColor, Main.Instance.BackgroundBottom.color);
             Assert.Empty(EngineLoop.Exceptions);
         }
 
