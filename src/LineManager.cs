@@ -10,12 +10,10 @@ namespace Hexagon
     /// points, with everything else marked for collection, after each move. New points take the
     /// place of the collected ones, and the search runs again until no line is left to collect.
     /// </summary>
-    public class LineManager : MonoSingleton<LineManager>
+    public class LineManager : BaseManager<LineManager>
     {
         private readonly List<Line> _lines = new List<Line>();
         private readonly HashSet<Point> _busy = new HashSet<Point>();
-        private EventManager _eventManager;
-        private LevelManager _levelManager;
 
         /// <summary>
         /// The tile whose move is being resolved, from the start of its turn until the last line
@@ -27,29 +25,6 @@ namespace Hexagon
         /// True from Start_Removing_Lines until Stop_Removing_Lines.
         /// </summary>
         public bool isRemoving { get; private set; }
-
-        public List<Line> lines
-        {
-            get { return _lines; }
-        }
-
-        private EventManager eventManager
-        {
-            get
-            {
-                if (_eventManager == null) _eventManager = MonoSingleton<EventManager>.Instance;
-                return _eventManager;
-            }
-        }
-
-        private LevelManager levelManager
-        {
-            get
-            {
-                if (_levelManager == null) _levelManager = MonoSingleton<LevelManager>.Instance;
-                return _levelManager;
-            }
-        }
 
         void Start()
         {
@@ -66,10 +41,7 @@ namespace Hexagon
         /// </summary>
         public void Init()
         {
-            StopAllCoroutines();
-            ClearLines();
-            _busy.Clear();
-            activeTile = null;
+            Clear();
             isRemoving = true;
             eventManager.InvokeLevelEvent(LevelEventType.Start_Removing_Lines);
             StartCoroutine(RemoveLines());
@@ -142,8 +114,19 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
+            Clear();
+        }
+
+        /// <summary>
+        /// Forgets the lines and any removal under way.
+        /// </summary>
+        private void Clear()
+        {
             StopAllCoroutines();
-            ClearLines();
+            foreach (Line line in _lines.ToList())
+            {
+                DestroyLine(line);
+            }
             _busy.Clear();
             activeTile = null;
             isRemoving = false;
@@ -225,14 +208,6 @@ namespace Hexagon
         {
             _lines.Remove(line);
             line.Destroy();
-        }
-
-        private void ClearLines()
-        {
-            foreach (Line line in _lines.ToList())
-            {
-                DestroyLine(line);
-            }
         }
 
         /// <summary>

@@ -111,20 +111,10 @@ namespace Hexagon.Tests
             Assert.Equal(10, Play.Gems);
         }
 
-        private static LevelManager ToPowerCardLevel()
-        {
-            Play.ToMap();
-            Play.CompleteChapter(0);
-            Play.ToBriefing(0, "15");
-            Play.Tap("StartButton");
-            GameHost.Wait(2f);
-            return LevelManager.Instance;
-        }
-
         [Fact]
         public void A_power_card_dropped_on_a_tile_clears_its_points_and_uses_one_card()
         {
-            LevelManager level = ToPowerCardLevel();
+            LevelManager level = Play.ToChapterOne("15");
             StoreInventory.GiveItem("powercard_1", 2);
             BasePowerCard card = Play.Find<BasePowerCard>();
             Tile tile = Play.MiddleTile;
@@ -142,7 +132,7 @@ namespace Hexagon.Tests
         [Fact]
         public void With_no_card_the_buy_screen_sells_one_for_two_gems()
         {
-            ToPowerCardLevel();
+            Play.ToChapterOne("15");
             Play.Tap("PowerCard1(Clone)");
             Assert.True(ScreenManager.Instance.buyPowercardScreen.gameObject.activeSelf);
 

@@ -163,6 +163,20 @@ namespace Hexagon.Tests
             return chain.ToArray();
         }
 
+        /// <summary>A new game with the levels of chapter 1 before this one done, playing it.</summary>
+        public static LevelManager ToChapterOne(string level, float wait = 2f)
+        {
+            ToMap();
+            foreach (LevelConfig config in Chapter(0).LevelList.Where(l => l.ID < int.Parse(level)))
+            {
+                PlayerPrefs.SetInt(config.Name + "_completed", 1);
+            }
+            ToBriefing(0, level);
+            Tap("StartButton");
+            GameHost.Wait(wait);
+            return LevelManager.Instance;
+        }
+
         /// <summary>A new game with chapter 1 done and chapter 2 owned, playing one of its levels.</summary>
         public static LevelManager ToChapterTwo(string level)
         {

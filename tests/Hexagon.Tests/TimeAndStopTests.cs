@@ -9,21 +9,10 @@ namespace Hexagon.Tests
 {
     public class TimeAndStopTests
     {
-        private static LevelManager ToTimedLevel()
-        {
-            Play.ToMap();
-            PlayerPrefs.SetInt("Level0001_completed", 1);
-            PlayerPrefs.SetInt("Level0002_completed", 1);
-            Play.ToBriefing(0, "3");
-            Play.Tap("StartButton");
-            GameHost.Wait(1.2f);
-            return LevelManager.Instance;
-        }
-
         [Fact]
         public void A_timed_level_starts_its_clock_counts_down_and_ends_when_time_is_up()
         {
-            LevelManager level = ToTimedLevel();
+            LevelManager level = Play.ToChapterOne("3", 1.2f);
             Assert.Contains("Time started", ScoreManager.Instance.currentMessage);
             GameHost.Wait(12f);
             Assert.InRange(level.currentLevel.numSeconds, 19, 21);
@@ -38,7 +27,7 @@ namespace Hexagon.Tests
         [Fact]
         public void The_clock_stops_at_zero_and_holds_while_paused()
         {
-            LevelManager level = ToTimedLevel();
+            LevelManager level = Play.ToChapterOne("3", 1.2f);
             GameHost.Wait(3f);
             level.setPause(true);
             int seconds = level.currentLevel.numSeconds;
@@ -53,7 +42,7 @@ namespace Hexagon.Tests
         [Fact]
         public void A_turn_still_held_when_time_runs_out_is_the_last_move()
         {
-            LevelManager level = ToTimedLevel();
+            LevelManager level = Play.ToChapterOne("3", 1.2f);
             GameHost.Wait(2f);
             level.currentLevel.numSeconds = 2;
             Tile tile = Play.MiddleTile;

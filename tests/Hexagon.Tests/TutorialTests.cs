@@ -8,22 +8,10 @@ namespace Hexagon.Tests
 {
     public class TutorialTests
     {
-        /// <summary>Chapter 1 with the levels before this one done, playing it.</summary>
-        private static LevelManager ToChapterOneLevel(string level)
-        {
-            Play.ToMap();
-            foreach (LevelConfig config in Play.Chapter(0).LevelList.Where(l => l.ID < int.Parse(level)))
-                PlayerPrefs.SetInt(config.Name + "_completed", 1);
-            Play.ToBriefing(0, level);
-            Play.Tap("StartButton");
-            GameHost.Wait(3f);
-            return LevelManager.Instance;
-        }
-
         [Fact]
         public void The_rotate_tutorial_tile_coaches_and_three_turns_meet_its_objective()
         {
-            LevelManager level = ToChapterOneLevel("5");
+            LevelManager level = Play.ToChapterOne("5", 3f);
             Assert.Contains("Place your finger on the card in the center of the hexagon.", GameHost.DescribeScreen());
             Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "TutorialHand(Clone)");
             Tile tile = Play.MiddleTile;
@@ -41,7 +29,7 @@ namespace Hexagon.Tests
         [Fact]
         public void The_connect_tutorial_tile_asks_for_the_four_blue_points_and_praises_the_line()
         {
-            LevelManager level = ToChapterOneLevel("6");
+            LevelManager level = Play.ToChapterOne("6", 3f);
             Tile tile = Play.MiddleTile;
             Play.Turn(tile, 120f, 0.2f);
             Assert.Contains("You did it! Practice a bit more...", GameHost.DescribeScreen());
@@ -52,7 +40,7 @@ namespace Hexagon.Tests
         [Fact]
         public void The_special_points_tutorial_tile_makes_a_special_point_from_six_blue_ones()
         {
-            ToChapterOneLevel("7");
+            Play.ToChapterOne("7", 3f);
             Play.Turn(Play.MiddleTile, 120f, 6f);
             Assert.Single(Play.Points, p => p.pointData.Type == Point.Type.Special3);
             Assert.Contains("Nice, now connect the specialpoint with 3 other blue points.", GameHost.DescribeScreen());
@@ -61,7 +49,7 @@ namespace Hexagon.Tests
         [Fact]
         public void The_collector_tutorial_tile_asks_for_points_when_it_turns()
         {
-            ToChapterOneLevel("8");
+            Play.ToChapterOne("8", 3f);
             Assert.Contains("Place your finger in the center of the hexagon.", GameHost.DescribeScreen());
             GameHost.Turn(Play.MiddleTile.gameObject, 120f);
             Assert.Contains("Great! Now collect 4 or more points for this tile!", GameHost.DescribeScreen());
