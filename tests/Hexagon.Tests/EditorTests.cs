@@ -27,6 +27,7 @@ namespace Hexagon.Tests
         public void A_play_test_starts_by_itself_counts_the_points_and_never_stops()
         {
             PlayerPrefs.DeleteAll();
+            Random.InitState(7);
             HexagonLevelEditor editor = GameHost.PlayTest("levels/chapter01/Level0001");
             Play.WaitFor(() => LevelManager.Instance.isPlaying);
             LevelManager level = LevelManager.Instance;

@@ -78,8 +78,7 @@ namespace Hexagon.Tests
             LevelManager level = Play.ToLevel();
             foreach (Point p in Play.Points) p.pointData.Category = Point.Category.Category1;
 
-            GameHost.Turn(Play.MiddleTile.gameObject, 60f);
-            GameHost.Wait(8f);
+            Play.Turn(Play.MiddleTile, 60f, 1f);
 
             Assert.True(level.currentLevel.currentScore >= 24 * 50);
             Assert.False(LineManager.Instance.isRemoving);
@@ -144,8 +143,7 @@ namespace Hexagon.Tests
             LevelManager level = Play.ToLevel();
             foreach (Point p in Play.Points) p.pointData.Category = Point.Category.Category1;
             level.currentLevel.numMoves = 2;
-            GameHost.Turn(Play.MiddleTile.gameObject, 60f);
-            GameHost.Wait(8f);
+            Play.Turn(Play.MiddleTile, 60f, 1f);
             int score = level.currentLevel.currentScore;
             level.currentLevel.numMoves = 1;
             Play.Paint();

@@ -193,10 +193,11 @@ namespace Hexagon.Tests
             return LevelManager.Instance;
         }
 
-        /// <summary>Turns a tile and lets the move play out.</summary>
+        /// <summary>Turns a tile, lets the lines it makes be removed, and waits a little more.</summary>
         public static void Turn(Tile tile, float degrees = 120f, float wait = 4f)
         {
             GameHost.Turn(tile.gameObject, degrees);
+            WaitFor(() => !LineManager.Instance.isRemoving, 120f);
             GameHost.Wait(wait);
         }
 
