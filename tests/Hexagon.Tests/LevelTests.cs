@@ -78,12 +78,13 @@ namespace Hexagon.Tests
             LevelManager level = Play.ToLevel();
             foreach (Point p in Play.Points) p.pointData.Category = Point.Category.Category1;
 
-            Play.Turn(Play.MiddleTile, 60f, 1f);
+            Play.Turn(Play.MiddleTile, 60f, 5f);
 
             Assert.True(level.currentLevel.currentScore >= 24 * 50);
             Assert.False(LineManager.Instance.isRemoving);
             Assert.Equal(24, Play.Points.Count(p => p.pointData != null && !p.markedForCollection && p.transform.localScale == Vector3.one));
-            Assert.Contains("scoreText: " + level.currentLevel.currentScore.ToString().Insert(1, "."), GameHost.DescribeScreen());
+            string score = level.currentLevel.currentScore.ToString();
+            Assert.Contains("scoreText: " + score.Insert(score.Length - 3, "."), GameHost.DescribeScreen());
         }
 
         [Theory]
