@@ -31,11 +31,6 @@ namespace Hexagon
             get { return null; }
         }
 
-        public int line
-        {
-            get { return _line; }
-        }
-
         public override void Start()
         {
             base.Start();

@@ -15,11 +15,6 @@ namespace Hexagon
 
         private TextMesh _message;
 
-        public string currentMessage
-        {
-            get { return _message != null && _message.gameObject.activeSelf ? _message.text : string.Empty; }
-        }
-
         public void ShowMessage(string message)
         {
             if (_message == null)

@@ -12,13 +12,8 @@ namespace HedgehogTeam.EasyTouch
     public class Gesture
     {
         public int fingerIndex;
-        public int touchCount = 1;
         public Vector2 position;
-        public Vector2 startPosition;
-        public Vector2 deltaPosition;
         public Vector2 swipeVector;
-        public float swipeLength;
-        public float actionTime;
         public GameObject pickedObject;
 
         public Vector3 GetTouchToWorldPoint(float z)
@@ -81,11 +76,6 @@ namespace HedgehogTeam.EasyTouch
             _enabled = enable;
         }
 
-        public static bool GetEnabled()
-        {
-            return _enabled;
-        }
-
         /// <summary>Drops every handler, as a new scene starts with none.</summary>
         internal static void ResetAll()
         {
@@ -116,11 +106,7 @@ namespace HedgehogTeam.EasyTouch
             return new Gesture
             {
                 position = pos,
-                startPosition = _start,
-                deltaPosition = pos - _last,
                 swipeVector = pos - _start,
-                swipeLength = (pos - _start).magnitude,
-                actionTime = Time.time - _startTime,
                 pickedObject = PickAt(pos)
             };
         }

@@ -42,7 +42,6 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
@@ -51,8 +50,6 @@ namespace Facebook.Unity
 
     public interface IAppRequestResult : IResult
     {
-        string RequestID { get; }
-        IEnumerable<string> To { get; }
     }
 
     public interface IAppLinkResult : IResult
@@ -66,9 +63,6 @@ namespace Facebook.Unity
         public bool Cancelled { get; set; }
         public string RawResult { get; set; }
         public IDictionary<string, object> ResultDictionary => MiniJSON.Json.Deserialize(RawResult ?? "{}") as Dictionary<string, object> ?? new Dictionary<string, object>();
-        public AccessToken AccessToken => AccessToken.CurrentAccessToken;
-        public string RequestID { get; set; }
-        public IEnumerable<string> To { get; set; }
         public string Url { get; set; }
     }
 
@@ -239,8 +233,6 @@ namespace Facebook.Unity
             string id = FacebookAccount.NewId();
             var result = new Result
             {
-                RequestID = id,
-                To = recipients,
                 RawResult = Json(new Dictionary<string, object> { { "request", id }, { "to", string.Join(",", recipients) } })
             };
             if (callback != null) FacebookCallbacks.Later(() => callback(result));
@@ -297,6 +289,5 @@ namespace Facebook.MiniJSON
             }
         }
 
-        public static string Serialize(object obj) => JsonSerializer.Serialize(obj);
     }
 }

@@ -114,7 +114,7 @@ public class GFHexGrid : MonoBehaviour
         return new Vector3(v.x, v.y, worldPoint.z);
     }
 
-    public Vector3 NearestFaceW(Vector3 worldPoint)
+    private Vector3 NearestFaceW(Vector3 worldPoint)
     {
         Vector3 c = GridToWorld(NearestCell(WorldToGrid(worldPoint)));
         return new Vector3(c.x, c.y, worldPoint.z);
@@ -130,7 +130,6 @@ public class GFHexGrid : MonoBehaviour
 public class GFRectGrid : MonoBehaviour
 {
     public Vector3 size = new Vector3(4, 4, 0);
-    public Vector3 spacing = Vector3.one;
 }
 
 /// <summary>The sliding-puzzle example's bookkeeping: which squares of the grid are taken.</summary>
@@ -138,11 +137,6 @@ public static class SlidingPuzzleExample
 {
     public static GFRectGrid mainGrid;
     private static bool[,] _taken;
-
-    public static void SetTaken(int x, int y, bool taken)
-    {
-        Matrix()[x, y] = taken;
-    }
 
     private static bool[,] Matrix()
     {

@@ -9,42 +9,19 @@ using UnityEngine;
 
 public enum LeanTweenType
 {
-    notUsed,
     linear,
     easeOutQuad,
-    easeInQuad,
-    easeInOutQuad,
     easeInCubic,
     easeOutCubic,
     easeInOutCubic,
-    easeInQuart,
     easeOutQuart,
-    easeInOutQuart,
-    easeInQuint,
-    easeOutQuint,
-    easeInOutQuint,
-    easeInSine,
-    easeOutSine,
-    easeInOutSine,
-    easeInExpo,
+    easeInOutQuad,
     easeOutExpo,
-    easeInOutExpo,
-    easeInCirc,
-    easeOutCirc,
-    easeInOutCirc,
-    easeInBounce,
     easeOutBounce,
-    easeInOutBounce,
     easeInBack,
     easeOutBack,
     easeInOutBack,
-    easeInElastic,
-    easeOutElastic,
-    easeInOutElastic,
-    punch,
-    once,
-    clamp,
-    pingPong
+    easeOutElastic
 }
 
 public class LTDescr
@@ -270,13 +247,6 @@ public static class LeanTween
         }
     }
 
-    public static void cancelAll()
-    {
-        cancelAll(false);
-    }
-
-    public static bool isTweening(GameObject go) => Tweens.Any(t => t.target == go);
-
     private static void Remove(LTDescr d)
     {
         d.done = true;
@@ -321,26 +291,19 @@ public static class LeanTween
         const float s = 1.70158f;
         switch (type)
         {
-            case LeanTweenType.easeInQuad: return t * t;
             case LeanTweenType.easeOutQuad: return -t * (t - 2);
             case LeanTweenType.easeInOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
             case LeanTweenType.easeInCubic: return t * t * t;
             case LeanTweenType.easeOutCubic: { float u = t - 1; return u * u * u + 1; }
             case LeanTweenType.easeInOutCubic: return t < 0.5f ? 4 * t * t * t : (t - 1) * (2 * t - 2) * (2 * t - 2) + 1;
-            case LeanTweenType.easeInQuart: return t * t * t * t;
             case LeanTweenType.easeOutQuart: { float u = t - 1; return 1 - u * u * u * u; }
-            case LeanTweenType.easeInOutQuart: { float u = t - 1; return t < 0.5f ? 8 * t * t * t * t : 1 - 8 * u * u * u * u; }
-            case LeanTweenType.easeInSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
-            case LeanTweenType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2);
-            case LeanTweenType.easeInOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
-            case LeanTweenType.easeInExpo: return t <= 0 ? 0 : Mathf.Pow(2, 10 * (t - 1));
             case LeanTweenType.easeOutExpo: return t >= 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
-            case LeanTweenType.easeInOutExpo:
-                if (t <= 0 || t >= 1) return t;
-                return t < 0.5f ? Mathf.Pow(2, 20 * t - 10) / 2 : (2 - Mathf.Pow(2, -20 * t + 10)) / 2;
-            case LeanTweenType.easeOutBounce: return Bounce(t);
-            case LeanTweenType.easeInBounce: return 1 - Bounce(1 - t);
-            case LeanTweenType.easeInOutBounce: return t < 0.5f ? (1 - Bounce(1 - 2 * t)) / 2 : (1 + Bounce(2 * t - 1)) / 2;
+            case LeanTweenType.easeOutBounce:
+                if (t < 1 / 2.75f) return 7.5625f * t * t;
+                if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
+                if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
+                t -= 2.625f / 2.75f;
+                return 7.5625f * t * t + 0.984375f;
             case LeanTweenType.easeInBack: return t * t * ((s + 1) * t - s);
             case LeanTweenType.easeOutBack: { float u = t - 1; return u * u * ((s + 1) * u + s) + 1; }
             case LeanTweenType.easeInOutBack:
@@ -354,20 +317,8 @@ public static class LeanTween
             case LeanTweenType.easeOutElastic:
                 if (t <= 0 || t >= 1) return t;
                 return Mathf.Pow(2, -10 * t) * Mathf.Sin((t * 10 - 0.75f) * (2 * Mathf.PI / 3)) + 1;
-            case LeanTweenType.easeInElastic:
-                if (t <= 0 || t >= 1) return t;
-                return -Mathf.Pow(2, 10 * t - 10) * Mathf.Sin((t * 10 - 10.75f) * (2 * Mathf.PI / 3));
             default: return t;
         }
-    }
-
-    private static float Bounce(float t)
-    {
-        if (t < 1 / 2.75f) return 7.5625f * t * t;
-        if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-        if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-        t -= 2.625f / 2.75f;
-        return 7.5625f * t * t + 0.984375f;
     }
 }
 

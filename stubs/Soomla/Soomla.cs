@@ -266,14 +266,9 @@ namespace Soomla.Store
 
         public static void BuyItem(string itemId)
         {
-            BuyItem(itemId, "");
-        }
-
-        public static void BuyItem(string itemId, string payload)
-        {
             if (!(Find(itemId) is PurchasableVirtualItem item)) throw new VirtualItemNotFoundException(itemId);
             if (!item.CanBuy()) return;
-            item.PurchaseType.Buy(payload);
+            item.PurchaseType.Buy("");
         }
 
         internal static void ChangeBalance(VirtualItem item, int amount)
@@ -295,14 +290,11 @@ namespace Soomla.Store
     {
         internal static readonly Dictionary<string, VirtualItem> Items = new Dictionary<string, VirtualItem>();
 
-        public static bool Initialized { get; private set; }
-
         static SoomlaStore()
         {
             EngineLoop.OnReset += () =>
             {
                 Items.Clear();
-                Initialized = false;
                 Billing.Pays = false;
                 Billing.Paid.Clear();
                 Billing.ServiceRunning = false;
@@ -316,7 +308,6 @@ namespace Soomla.Store
             IEnumerable<VirtualItem> all = storeAssets.GetCurrencies().Cast<VirtualItem>()
                 .Concat(storeAssets.GetGoods()).Concat(storeAssets.GetCurrencyPacks());
             foreach (VirtualItem item in all) Items[item.ItemId] = item;
-            Initialized = true;
             StoreEvents.RaiseSoomlaStoreInitialized();
             return true;
         }

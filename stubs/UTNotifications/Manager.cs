@@ -17,13 +17,10 @@ namespace UTNotifications
         /// <summary>What was scheduled: seconds from now, title, text and id.</summary>
         public readonly List<(int seconds, string title, string text, int id)> Scheduled = new List<(int, string, string, int)>();
 
-        public bool Initialized { get; protected set; }
-
         private class LocalManager : Manager
         {
             public override bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false)
             {
-                Initialized = true;
                 return true;
             }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
         private float _volume = 1f;
         public bool loop;
         public bool playOnAwake = true;
-        public float pitch = 1f;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         private bool _playing;
         private float _startAt;
@@ -49,13 +48,7 @@ namespace UnityEngine
             _startAt = Time.time + delay;
         }
 
-        public void PlayOneShot(AudioClip oneShot)
-        {
-        }
-
         public void Stop() => _playing = false;
-
-        public void Pause() => _playing = false;
     }
 }
 

@@ -37,11 +37,6 @@ namespace UnityEngine
             set { gameObjectField.tag = value; }
         }
 
-        public bool CompareTag(string value)
-        {
-            return gameObjectField.tag == value;
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectField.GetComponent<T>();
@@ -139,11 +134,6 @@ namespace UnityEngine
             Coroutines.Stop(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.StopByRoutine(this, routine);
-        }
-
         public void StopAllCoroutines()
         {
             Coroutines.StopAll(this);
@@ -154,25 +144,6 @@ namespace UnityEngine
             Coroutines.Invoke(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Coroutines.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Coroutines.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public class ScriptableObject : Object
@@ -188,11 +159,6 @@ namespace UnityEngine
             so.name = "";
             SendOnEnable(so);
             return so;
-        }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            return CreateInstance(Assets.FindType(className));
         }
 
         internal static void SendOnEnable(ScriptableObject so)

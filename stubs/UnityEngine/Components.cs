@@ -36,11 +36,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture ? texture.name : "" };
+            return new Sprite { texture = texture, name = texture ? texture.name : "" };
         }
     }
 
@@ -48,19 +47,12 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public string sortingLayerName = "Default";
-        public int sortingOrder;
         private Material _material;
 
         public Material material
         {
             get { return _material ? _material : (_material = new Material { name = name }); }
             set { _material = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
-            set { material = value; }
         }
     }
 
@@ -76,33 +68,23 @@ namespace UnityEngine
 
     public class TrailRenderer : Renderer
     {
-        public float time = 1f;
-
-        public void Clear()
-        {
-        }
     }
 
     public class TextMesh : Component
     {
         public string text = "";
         public Color color = Color.white;
-        public int fontSize;
-        public float characterSize = 1f;
     }
 
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool playOnAwake;
         private bool _playing;
 
         public bool isPlaying => _playing;
-        public bool isStopped => !_playing;
 
         public void Play() => _playing = true;
         public void Stop() => _playing = false;
-        public void Pause() => _playing = false;
 
         public void Clear()
         {
@@ -127,7 +109,6 @@ namespace UnityEngine
     {
         public bool blocksRaycasts = true;
         public bool interactable = true;
-        public float alpha = 1f;
     }
 
     public class Collider2D : Behaviour
@@ -177,7 +158,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         private (Vector2 min, Vector2 max) Bounds()
         {
@@ -227,8 +208,6 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public float mass = 1f;
-        public float drag;
-        public float gravityScale;
 
         public void AddForce(Vector2 force) => velocity += force / Math.Max(mass, 0.0001f) * Time.deltaTime;
 
@@ -244,10 +223,9 @@ namespace UnityEngine
         public Collider2D collider;
         public Vector2 point;
         public float distance;
-        public Transform transform => collider ? collider.transform : null;
     }
 
-    public struct LayerMask
+    public static class LayerMask
     {
         private static readonly string[] Names = new string[32];
 
@@ -262,11 +240,7 @@ namespace UnityEngine
             Names[9] = "Lines";
         }
 
-        public int value;
-
         public static int NameToLayer(string layerName) => Array.IndexOf(Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] ?? "" : "";
 
         public static int GetMask(params string[] layerNames)
         {
@@ -279,8 +253,6 @@ namespace UnityEngine
             return mask;
         }
 
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
     }
 
     public static class Physics2D
@@ -313,11 +285,6 @@ namespace UnityEngine
             return Colliders(layerMask).Where(c => c.OverlapsCircle(point, radius)).ToArray();
         }
 
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = AllLayers)
-        {
-            return Colliders(layerMask).FirstOrDefault(c => c.Contains(point));
-        }
-
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = AllLayers)
         {
             var hits = new List<RaycastHit2D>();
@@ -330,10 +297,5 @@ namespace UnityEngine
             return hits.OrderBy(h => h.distance).ToArray();
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = AllLayers)
-        {
-            RaycastHit2D[] hits = RaycastAll(origin, direction, distance, layerMask);
-            return hits.Length > 0 ? hits[0] : new RaycastHit2D();
-        }
     }
 }

@@ -40,10 +40,7 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => false;
-        public bool isDone => true;
         public string error => "Cannot resolve destination host (offline)";
         public Texture2D texture => new Texture2D { name = "offline" };
-        public string text => "";
-        public byte[] bytes => new byte[0];
     }
 }

@@ -375,11 +375,6 @@ namespace UnityEngine
         {
             get { return EngineLoop.FrameCount >= readyFrame; }
         }
-
-        public float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 
     /// <summary>Runs coroutines and Invoke calls on simulated time.</summary>
@@ -491,11 +486,6 @@ namespace UnityEngine
             foreach (Coroutine co in Running.Where(c => c.owner == owner && c.methodName == name).ToList()) Finish(co);
         }
 
-        internal static void StopByRoutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in Running.Where(c => c.owner == owner && c.stack.Contains(routine)).ToList()) Finish(co);
-        }
-
         internal static void Stop(Coroutine co)
         {
             if (co != null) Finish(co);
@@ -511,14 +501,5 @@ namespace UnityEngine
             Invokes.Add((owner, method, Time.time + time, EngineLoop.FrameCount));
         }
 
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            Invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return Invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
-        }
     }
 }

@@ -61,11 +61,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public void SetActive(bool value)
         {
             if (activeSelfField == value) return;
@@ -96,11 +91,6 @@ namespace UnityEngine
                 if (match && (!rooted || t.parentField == null)) return go;
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return EngineLoop.AllLiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         }
 
         public T AddComponent<T>() where T : Component

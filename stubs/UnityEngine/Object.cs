@@ -75,31 +75,14 @@ namespace UnityEngine
             if (obj) EngineLoop.ScheduleDestroy(obj);
         }
 
-        public static void Destroy(Object obj, float delay)
-        {
-            if (obj) EngineLoop.ScheduleDestroy(obj, delay);
-        }
-
         public static void DestroyImmediate(Object obj)
         {
             if (obj) EngineLoop.DestroyNow(obj);
         }
 
-        public static void DontDestroyOnLoad(Object obj)
-        {
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            T clone = Instantiate(original);
-            GameObject go = clone as GameObject ?? (clone as Component)?.gameObject;
-            if (go != null) go.transform.SetParent(parent, false);
-            return clone;
         }
 
         public static Object Instantiate(Object original)

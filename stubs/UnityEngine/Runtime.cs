@@ -16,11 +16,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static int frameCount => EngineLoop.FrameCount;
-        public static float fixedDeltaTime => deltaTime;
 
         public static float timeScale
         {
@@ -30,15 +25,13 @@ namespace UnityEngine
 
         internal static void Advance(float step)
         {
-            unscaledDeltaTime = step;
-            unscaledTime += step;
             deltaTime = step * _timeScale;
             time += deltaTime;
         }
 
         internal static void ResetClock()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = 0;
+            time = deltaTime = 0;
             _timeScale = 1f;
         }
     }
@@ -50,14 +43,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsEditor,
-        LinuxPlayer,
-        Android,
-        IPhonePlayer
-    }
-
     public static class Application
     {
         /// <summary>False plays the Unity editor's edit mode, where only [ExecuteInEditMode] scripts get messages.</summary>
@@ -65,10 +50,6 @@ namespace UnityEngine
 
         /// <summary>Reachable unless a test sets otherwise.</summary>
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-
-        public static bool isEditor => false;
 
         /// <summary>Set by Quit; the host stops its loop when it sees it.</summary>
         public static bool quitRequested;
@@ -101,16 +82,6 @@ namespace UnityEngine
     {
         public static int width => 720;
         public static int height => 1280;
-        public static ScreenOrientation orientation = ScreenOrientation.Portrait;
-    }
-
-    public enum LogType
-    {
-        Error,
-        Assert,
-        Warning,
-        Log,
-        Exception
     }
 
     public static class Debug
@@ -130,7 +101,6 @@ namespace UnityEngine
 
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogError(object message, Object context) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
@@ -143,10 +113,8 @@ namespace UnityEngine
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static void SetFloat(string key, float value) => Values[key] = value;
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => Values[key] = value;
         public static bool HasKey(string key) => Values.ContainsKey(key);
@@ -185,7 +153,6 @@ namespace UnityEngine
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public Color backgroundColor = Color.black;
 
         public static Camera main
         {
@@ -250,11 +217,6 @@ namespace UnityEngine
     {
     }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Class, Inherited = true)]
     public sealed class ExecuteInEditMode : Attribute
     {
@@ -281,35 +243,4 @@ namespace UnityEngine
     {
     }
 
-    public sealed class HeaderAttribute : PropertyAttribute
-    {
-        public readonly string header;
-
-        public HeaderAttribute(string header)
-        {
-            this.header = header;
-        }
-    }
-
-    public sealed class RangeAttribute : PropertyAttribute
-    {
-        public readonly float min;
-        public readonly float max;
-
-        public RangeAttribute(float min, float max)
-        {
-            this.min = min;
-            this.max = max;
-        }
-    }
-
-    public sealed class TooltipAttribute : PropertyAttribute
-    {
-        public readonly string tooltip;
-
-        public TooltipAttribute(string tooltip)
-        {
-            this.tooltip = tooltip;
-        }
-    }
 }

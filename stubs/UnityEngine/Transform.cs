@@ -34,24 +34,9 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (t.parentField != null) t = t.parentField;
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
         }
 
         public void SetParent(Transform newParent)
@@ -138,21 +123,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
@@ -173,11 +143,6 @@ namespace UnityEngine
         public void Rotate(Vector3 axis, float angle)
         {
             _localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position = position + translation;
         }
 
         public Transform Find(string path)
@@ -215,24 +180,6 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return null;
-        }
-
-        internal string PathFrom(Transform ancestor)
-        {
-            if (this == ancestor || parentField == null) return "";
-            string up = parentField.PathFrom(ancestor);
-            return up.Length == 0 ? name : up + "/" + name;
-        }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentField)
-                if (t == other) return true;
-            return false;
-        }
-
-        public void SetAsLastSibling()
-        {
         }
 
         public IEnumerator GetEnumerator()

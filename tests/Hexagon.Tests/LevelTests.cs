@@ -149,7 +149,7 @@ namespace Hexagon.Tests
             level.currentLevel.numMoves = 1;
             Play.Paint();
             GameHost.Turn(Play.MiddleTile.gameObject, 120f);
-            Assert.Contains("Level completed", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Level completed", Play.Banner);
             GameHost.Wait(6f);
 
             Assert.True(ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
@@ -244,7 +244,7 @@ namespace Hexagon.Tests
             Play.Paint();
             level.currentLevel.numMoves = 1;
             GameHost.Turn(Play.MiddleTile.gameObject, 120f);
-            Assert.Contains("No more moves", ScoreManager.Instance.currentMessage);
+            Assert.Contains("No more moves", Play.Banner);
             GameHost.Wait(3f);
             Assert.True(ScreenManager.Instance.noMoreMovesScreen.gameObject.activeSelf);
 

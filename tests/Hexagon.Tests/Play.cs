@@ -65,6 +65,16 @@ namespace Hexagon.Tests
             foreach (LevelConfig level in Chapter(index).LevelList) PlayerPrefs.SetInt(level.Name + "_completed", 1);
         }
 
+        /// <summary>The banner message showing now, or an empty string.</summary>
+        public static string Banner
+        {
+            get
+            {
+                TextMesh banner = ScoreManager.Instance.GetComponentsInChildren<TextMesh>().FirstOrDefault();
+                return banner != null ? banner.text : string.Empty;
+            }
+        }
+
         public static int Gems => Soomla.Store.StoreInventory.GetItemBalance("coin_currency");
 
         public static GameObject LevelButton(string number)

@@ -95,7 +95,7 @@ namespace Hexagon.Tests
             PlayerPrefs.SetInt("UniRateUseCount", 20);
             Play.Tap("BtnOpenRate");
             Assert.Equal(0, UniRate.Instance.usesCount);
-            Assert.Equal("Rating reset", ScoreManager.Instance.currentMessage);
+            Assert.Equal("Rating reset", Play.Banner);
         }
     }
 }

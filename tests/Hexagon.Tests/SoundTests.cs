@@ -35,10 +35,10 @@ namespace Hexagon.Tests
             Assert.False(settings.transform.Find("MuteButton/Icon/Sound").gameObject.activeSelf);
 
             DragSlider(settings.MusicSlider, -10f);
-            Assert.Equal(-80f, PlayerPrefs.GetFloat("audiovolume"), 1);
+            Assert.Equal(-80f, PlayerPrefs.GetFloat("audiovolume", 0f), 1);
             Assert.Equal(-80f, Volume(AudioManager.Instance.AudioMixer), 1);
             DragSlider(settings.SFXSlider, -1f);
-            Assert.Equal(-30f, PlayerPrefs.GetFloat("sfxvolume"), 1);
+            Assert.Equal(-30f, PlayerPrefs.GetFloat("sfxvolume", 0f), 1);
 
             GameHost.Start();
             GameHost.Wait(3f);
@@ -60,7 +60,7 @@ namespace Hexagon.Tests
             Play.ToMap();
             AudioManager.Instance.UpdateMusicVolume(0.5f);
             Assert.Equal(-40f, Volume(AudioManager.Instance.AudioMixer));
-            Assert.Equal(-40f, PlayerPrefs.GetFloat("audiovolume"));
+            Assert.Equal(-40f, PlayerPrefs.GetFloat("audiovolume", 0f));
 
             Play.Tap("BtnSettings");
             CustomSlider slider = ScreenManager.Instance.settingsScreen.MusicSlider;

@@ -60,7 +60,7 @@ namespace Hexagon.Tests
                 GameHost.Wait(1f);
             }
 
-            Assert.Contains("You're lost in darkness", ScoreManager.Instance.currentMessage);
+            Assert.Contains("You're lost in darkness", Play.Banner);
             GameHost.Wait(5f);
             Assert.Equal(LevelEndStatus.LevelEndReason.Bomb_Exploded, level.levelEndStatus.EndReason);
             Assert.False(ScreenManager.Instance.noMoreMovesScreen.gameObject.activeSelf);
@@ -130,7 +130,7 @@ namespace Hexagon.Tests
             GameHost.Wait(0.5f);
 
             Assert.True(level.levelEndStatus.Completed);
-            Assert.Contains("Level completed", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Level completed", Play.Banner);
         }
 
         [Fact]

@@ -13,13 +13,13 @@ namespace Hexagon.Tests
         public void A_timed_level_starts_its_clock_counts_down_and_ends_when_time_is_up()
         {
             LevelManager level = Play.ToChapterOne("3", 1.2f);
-            Assert.Contains("Time started", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Time started", Play.Banner);
             GameHost.Wait(12f);
             Assert.InRange(level.currentLevel.numSeconds, 19, 21);
             Assert.Contains("Amount: 0:2", GameHost.DescribeScreen());
 
             GameHost.Wait(20f);
-            Assert.Contains("Time's up", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Time's up", Play.Banner);
             GameHost.Wait(4f);
             Assert.True(ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
         }
@@ -52,10 +52,10 @@ namespace Hexagon.Tests
             TouchScreen.MoveTo(Camera.main.WorldToScreenPoint(center + new Vector3(1, 1.7f, 0)));
             GameHost.Wait(3f);
 
-            Assert.Contains("Last move!", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Last move!", Play.Banner);
             TouchScreen.Release();
             GameHost.Wait(1f);
-            Assert.Contains("Time's up", ScoreManager.Instance.currentMessage);
+            Assert.Contains("Time's up", Play.Banner);
         }
 
         private static LevelManager OutOfMoves(int gems)
