@@ -42,9 +42,7 @@ namespace Hexagon
         public void Init()
         {
             Clear();
-            isRemoving = true;
-            eventManager.InvokeLevelEvent(LevelEventType.Start_Removing_Lines);
-            StartCoroutine(RemoveLines());
+            StartRemoving();
         }
 
         /// <summary>
@@ -53,7 +51,11 @@ namespace Hexagon
         /// </summary>
         public void FindAndRemoveConnected()
         {
-            FindLines();
+            StartRemoving();
+        }
+
+        private void StartRemoving()
+        {
             if (!isRemoving)
             {
                 isRemoving = true;
@@ -97,9 +99,7 @@ namespace Hexagon
             // Decided at once, so a move that ends the level is counted only after its lines.
             if (FindLines())
             {
-                isRemoving = true;
-                eventManager.InvokeLevelEvent(LevelEventType.Start_Removing_Lines);
-                StartCoroutine(RemoveLines());
+                StartRemoving();
             }
             else if (!isRemoving)
             {
