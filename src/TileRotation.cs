@@ -22,9 +22,13 @@ namespace Hexagon
             get { return _rotating > 0; }
         }
 
-        public float maxAngle = 360f;
-        public LeanTweenType tweenType = LeanTweenType.easeOutBack;
-        public float tweenTime = 0.25f;
+        private const float DEFAULT_MAX_ANGLE = 360f;
+        private const LeanTweenType DEFAULT_TWEEN_TYPE = LeanTweenType.easeOutBack;
+        private const float DEFAULT_TWEEN_TIME = 0.25f;
+
+        public float maxAngle = DEFAULT_MAX_ANGLE;
+        public LeanTweenType tweenType = DEFAULT_TWEEN_TYPE;
+        public float tweenTime = DEFAULT_TWEEN_TIME;
 
         private Tile _tile;
         private bool _turning;
@@ -57,9 +61,9 @@ namespace Hexagon
 
         public void ResetDefaults()
         {
-            maxAngle = 360f;
-            tweenType = LeanTweenType.easeOutBack;
-            tweenTime = 0.25f;
+            maxAngle = DEFAULT_MAX_ANGLE;
+            tweenType = DEFAULT_TWEEN_TYPE;
+            tweenTime = DEFAULT_TWEEN_TIME;
         }
 
         private float FingerAngle(Gesture gesture)
