@@ -88,7 +88,7 @@ namespace Host
         /// <summary>Objects with an enabled collider that a finger on their centre would hit.</summary>
         private static IEnumerable<GameObject> Tappables()
         {
-            return Colliders().Where(g => HedgehogTeam.EasyTouch.EasyTouch.PickAt(ScreenPoint(g)) == g);
+            return Colliders().Where(g => Physics2D.PickAt(ScreenPoint(g)) == g);
         }
 
         private static IEnumerable<GameObject> Colliders()

@@ -95,19 +95,13 @@ namespace HedgehogTeam.EasyTouch
             EngineLoop.OnReset += ResetAll;
         }
 
-        /// <summary>The object under a screen point: the enabled 2D collider nearest the camera.</summary>
-        public static GameObject PickAt(Vector2 screenPosition)
-        {
-            return Physics2D.PickAt(screenPosition);
-        }
-
         private Gesture Make(Vector2 pos)
         {
             return new Gesture
             {
                 position = pos,
                 swipeVector = pos - _start,
-                pickedObject = PickAt(pos)
+                pickedObject = Physics2D.PickAt(pos)
             };
         }
 

@@ -92,7 +92,6 @@ namespace Soomla.Store
                 StoreEvents.RaiseMarketPurchaseCancelled(AssociatedItem);
                 return;
             }
-            Billing.Paid.Add(MarketItem.ProductId);
             StoreEvents.RaiseMarketPurchase(AssociatedItem, payload, new Dictionary<string, string>());
             AssociatedItem.Give(1);
             StoreEvents.RaiseItemPurchased(AssociatedItem, payload);
@@ -103,8 +102,6 @@ namespace Soomla.Store
     public static class Billing
     {
         public static bool Pays;
-        public static readonly List<string> Paid = new List<string>();
-        public static bool ServiceRunning;
     }
 
     public class InsufficientFundsException : Exception
@@ -296,8 +293,6 @@ namespace Soomla.Store
             {
                 Items.Clear();
                 Billing.Pays = false;
-                Billing.Paid.Clear();
-                Billing.ServiceRunning = false;
                 StoreEvents.Clear();
             };
         }
@@ -314,7 +309,6 @@ namespace Soomla.Store
 
         public static void StartIabServiceInBg()
         {
-            Billing.ServiceRunning = true;
             var marketItems = Items.Values.OfType<PurchasableVirtualItem>()
                 .Select(i => i.PurchaseType).OfType<PurchaseWithMarket>().Select(p => p.MarketItem).ToList();
             StoreEvents.RaiseMarketItemsRefreshFinished(marketItems);
@@ -322,7 +316,6 @@ namespace Soomla.Store
 
         public static void StopIabServiceInBg()
         {
-            Billing.ServiceRunning = false;
         }
     }
 

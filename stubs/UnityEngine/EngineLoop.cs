@@ -147,11 +147,6 @@ namespace UnityEngine
             if (m != null && m.GetParameters().Length == 0) Call(b, m);
         }
 
-        internal static IEnumerable<GameObject> Roots()
-        {
-            return Live.Where(g => g && g.transform.parentField == null).ToList();
-        }
-
         internal static IEnumerable<GameObject> AllLiveObjects()
         {
             return Live.Where(g => g).ToList();

@@ -1,5 +1,5 @@
 // Vectrosity stand-in (plain stand-in: a line renderer is not rebuilt): a VectorLine keeps what it
-// is given (points, colours, widths, layer) and counts its draws; the canvas is a blank object.
+// is given (points, colours, widths, layer); drawing does nothing, and the canvas is a blank object.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -36,7 +36,6 @@ namespace Vectrosity
         public bool smoothWidth;
         public bool continuousTexture;
         public Transform drawTransform;
-        public int drawCount;
 
         public VectorLine(string name, List<Vector2> points, float width) : this(name, points, width, LineType.Discrete, Joins.None)
         {
@@ -80,6 +79,8 @@ namespace Vectrosity
 
         public void SetWidths(List<float> lineWidths) => widths = new List<float>(lineWidths);
 
-        public void Draw() => drawCount++;
+        public void Draw()
+        {
+        }
     }
 }
