@@ -68,6 +68,22 @@ namespace Host
             return editor;
         }
 
+        /// <summary>
+        /// The sliding puzzle's scene: a GFRectGrid of that size with a SlidingPuzzleGrid; one
+        /// frame is run, and the text areas it drew are returned.
+        /// </summary>
+        public static string SlidingPuzzle(int columns, int rows)
+        {
+            EngineLoop.Reset();
+            Application.isPlaying = true;
+            GUI.TextAreas.Clear();
+            GameObject go = new GameObject("SlidingPuzzle");
+            go.AddComponent<GFRectGrid>().size = new Vector3(columns, rows, 0);
+            go.AddComponent<SlidingPuzzleGrid>();
+            EngineLoop.Frame();
+            return string.Join("\n", GUI.TextAreas);
+        }
+
         public static void Wait(float seconds)
         {
             EngineLoop.Run(seconds);

@@ -1,6 +1,7 @@
 // Starts the game and reads typed commands (see the README): time runs only while a command runs.
 // "--edit <level>" lays a level out in the level editor's edit mode and prints it; "--play
-// <level>" play-tests it with the level editor.
+// <level>" play-tests it with the level editor; "--sliding-puzzle <columns> <rows>" prints what
+// the sliding puzzle grid draws.
 using System;
 using System.Globalization;
 using System.IO;
@@ -13,6 +14,11 @@ PlayerPrefs.LoadFile(prefs);
 if (args.Length == 2 && args[0] == "--edit")
 {
     Console.Write(GameHost.Edit(args[1]));
+    return;
+}
+if (args.Length == 3 && args[0] == "--sliding-puzzle")
+{
+    Console.Write(GameHost.SlidingPuzzle(int.Parse(args[1]), int.Parse(args[2])));
     return;
 }
 if (args.Length == 2 && args[0] == "--play") GameHost.PlayTest(args[1]);

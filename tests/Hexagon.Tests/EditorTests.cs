@@ -47,15 +47,10 @@ namespace Hexagon.Tests
         [Fact]
         public void The_sliding_puzzle_grid_shows_its_message_and_the_grid_matrix()
         {
-            GameHost.Start();
-            GUI.TextAreas.Clear();
-            GameObject grid = new GameObject("SlidingPuzzle");
-            grid.AddComponent<GFRectGrid>();
-            grid.AddComponent<SlidingPuzzleGrid>();
-            EngineLoop.Frame();
+            string drawn = GameHost.SlidingPuzzle(3, 5);
 
-            Assert.Contains(GUI.TextAreas, t => t.StartsWith("Unit's built-in physics system"));
-            Assert.Contains("0 0 0 0 \n0 0 0 0 \n0 0 0 0 \n0 0 0 0 \n", GUI.TextAreas);
+            Assert.StartsWith("Unit's built-in physics system", drawn);
+            Assert.EndsWith("\n0 0 0 \n0 0 0 \n0 0 0 \n0 0 0 \n0 0 0 \n", drawn);
         }
     }
 }
