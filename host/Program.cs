@@ -6,11 +6,14 @@ using System;
 using System.Globalization;
 using System.IO;
 using Host;
+using Soomla.Store;
 using UnityEngine;
 
 var prefs = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-prefs.txt");
+var store = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-store.txt");
 Debug.Output = Console.Out;
 PlayerPrefs.LoadFile(prefs);
+StoreInventory.LoadFile(store);
 if (args.Length == 2 && args[0] == "--edit")
 {
     Console.Write(GameHost.Edit(args[1]));
@@ -72,3 +75,4 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 }
 EngineLoop.Quit();
 PlayerPrefs.SaveFile(prefs);
+StoreInventory.SaveFile(store);

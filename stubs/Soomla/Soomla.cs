@@ -1,11 +1,12 @@
 // Soomla Store stand-in (working replacement for the local inventory, written from the game's
 // calls): currencies, currency packs, single-use goods and packs, lifetime goods, balances kept in
-// PlayerPrefs (as Soomla keeps them in the editor), purchases with a virtual item, and the store
-// events. Purchases with the market go to Billing, a plain stand-in for the app store's billing:
+// a storage of the store's own, apart from PlayerPrefs (the host loads and saves it as a file),
+// purchases with a virtual item, and the store events. Purchases with the market go to Billing, a plain stand-in for the app store's billing:
 // it answers unpaid (OnMarketPurchaseCancelled) unless a test's own call sets Billing.Pays.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -240,13 +241,30 @@ namespace Soomla.Store
 
     public static class StoreInventory
     {
-        private const string Prefix = "soomla_balance_";
+        private static readonly Dictionary<string, int> Balances = new Dictionary<string, int>();
 
         public static int GetItemBalance(string itemId)
         {
             Find(itemId);
-            return PlayerPrefs.GetInt(Prefix + itemId, 0);
+            return Balances.GetValueOrDefault(itemId);
         }
+
+        /// <summary>Reads the balances the host saved (one "item id, balance" line each).</summary>
+        public static void LoadFile(string path)
+        {
+            Clear();
+            if (!File.Exists(path)) return;
+            foreach (string[] parts in File.ReadAllLines(path).Select(l => l.Split('\t')).Where(p => p.Length == 2))
+                Balances[parts[0]] = int.Parse(parts[1], CultureInfo.InvariantCulture);
+        }
+
+        public static void SaveFile(string path)
+        {
+            File.WriteAllLines(path, Balances.Select(p => p.Key + "\t" + p.Value.ToString(CultureInfo.InvariantCulture)));
+        }
+
+        /// <summary>Empties the storage, as a new install has it.</summary>
+        public static void Clear() => Balances.Clear();
 
         public static void GiveItem(string itemId, int amount)
         {
@@ -270,8 +288,8 @@ namespace Soomla.Store
 
         internal static void ChangeBalance(VirtualItem item, int amount)
         {
-            int balance = Math.Max(0, PlayerPrefs.GetInt(Prefix + item.ItemId, 0) + amount);
-            PlayerPrefs.SetInt(Prefix + item.ItemId, balance);
+            int balance = Math.Max(0, Balances.GetValueOrDefault(item.ItemId) + amount);
+            Balances[item.ItemId] = balance;
             if (item is VirtualCurrency currency) StoreEvents.RaiseCurrencyBalanceChanged(currency, balance, amount);
             else if (item is VirtualGood good) StoreEvents.RaiseGoodBalanceChanged(good, balance, amount);
         }

@@ -12,6 +12,7 @@ namespace Hexagon.Tests
         public static void Start()
         {
             PlayerPrefs.DeleteAll();
+            Soomla.Store.StoreInventory.Clear();
             UnityEngine.Random.InitState(7);
             GameHost.Start();
         }

@@ -74,9 +74,10 @@ namespace Hexagon.Tests
         }
 
         [Fact]
-        public void Reset_scores_locks_the_chapters_again_wipes_progress_and_moves_the_guide()
+        public void Reset_scores_locks_the_chapters_again_wipes_progress_keeps_the_gems_and_moves_the_guide()
         {
             Play.ToMap();
+            int gems = Play.Gems;
             Play.CompleteChapter(0);
             StoreInventory.GiveItem("Chapter01", 1);
             StoreInventory.GiveItem("Chapter02", 1);
@@ -85,6 +86,7 @@ namespace Hexagon.Tests
 
             Assert.Equal(0, StoreInventory.GetItemBalance("Chapter02"));
             Assert.False(PlayerPrefs.HasKey("Level0001_completed"));
+            Assert.Equal(gems, Play.Gems);
             Assert.Contains("Open this chapter first, starchild", GameHost.DescribeScreen());
         }
 
