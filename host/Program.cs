@@ -5,12 +5,14 @@
 using System;
 using System.Globalization;
 using System.IO;
+using Facebook.Unity;
 using Host;
 using Soomla.Store;
 using UnityEngine;
 
 var prefs = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-prefs.txt");
 var store = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-store.txt");
+var facebook = Path.Combine(Directory.GetCurrentDirectory(), "hexagon-facebook.txt");
 Debug.Output = Console.Out;
 PlayerPrefs.LoadFile(prefs);
 StoreInventory.LoadFile(store);
@@ -26,6 +28,7 @@ if (args.Length == 3 && args[0] == "--sliding-puzzle")
 }
 if (args.Length == 2 && args[0] == "--play") GameHost.PlayTest(args[1]);
 else GameHost.Start();
+FacebookAccount.LoadFile(facebook);
 Console.WriteLine("Commands: screen, tap <name>, swipe <dx> [dy], drag <name> <dx> <dy>, turn <name> <degrees>, wait <seconds>, quit");
 
 float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
@@ -76,3 +79,4 @@ while (!Application.quitRequested && (line = Console.ReadLine()) != null)
 EngineLoop.Quit();
 PlayerPrefs.SaveFile(prefs);
 StoreInventory.SaveFile(store);
+FacebookAccount.SaveFile(facebook);

@@ -2,10 +2,12 @@
 // Init and login succeed, the Graph paths the game asks for are answered from what the account
 // holds (its first name and id, the friends and app requests a test adds, the requests and posts
 // the game sends), with no network. As the SDK does, results come back later, on the next frame.
+// The host keeps the account's friends, waiting requests and login in a file between starts.
 // Facebook.MiniJSON.Json is a working JSON reader.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.Json;
@@ -81,7 +83,7 @@ namespace Facebook.Unity
         public static string FirstName = "Player";
         public static string Id = "10000001";
 
-        /// <summary>Friends (id, name); a test may add some.</summary>
+        /// <summary>Friends (id, name); a test or the host's file may add some.</summary>
         public static readonly List<KeyValuePair<string, string>> Friends = new List<KeyValuePair<string, string>>();
 
         /// <summary>App requests waiting for the player: id, from id, from name, action type ("askfor" or "send").</summary>
@@ -106,6 +108,30 @@ namespace Facebook.Unity
             Deleted.Clear();
             FB.IsInitialized = false;
             AccessToken.CurrentAccessToken = null;
+        }
+
+        /// <summary>
+        /// Reads what the host keeps of the account, one line each: "friend id name", "request
+        /// send|askfor from-id from-name" (a gift of a life, or an ask for one, waiting for the
+        /// player) and "login permissions…" while the player is logged in.
+        /// </summary>
+        public static void LoadFile(string path)
+        {
+            if (!File.Exists(path)) return;
+            foreach (string[] p in File.ReadAllLines(path).Select(l => l.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+            {
+                if (p.Length > 2 && p[0] == "friend") Friends.Add(new KeyValuePair<string, string>(p[1], string.Join(" ", p.Skip(2))));
+                else if (p.Length > 3 && p[0] == "request") Requests.Add((NewId(), p[2], string.Join(" ", p.Skip(3)), p[1]));
+                else if (p.Length > 0 && p[0] == "login") FB.LogIn(p.Skip(1), null);
+            }
+        }
+
+        public static void SaveFile(string path)
+        {
+            var lines = Friends.Select(f => "friend " + f.Key + " " + f.Value)
+                .Concat(Requests.Select(r => "request " + r.actionType + " " + r.fromId + " " + r.fromName)).ToList();
+            if (FB.IsLoggedIn) lines.Add(string.Join(" ", AccessToken.CurrentAccessToken.Permissions.Prepend("login")));
+            File.WriteAllLines(path, lines);
         }
     }
 
@@ -149,7 +175,7 @@ namespace Facebook.Unity
             if (onInitComplete != null) FacebookCallbacks.Later(() => onInitComplete());
         }
 
-        private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        internal static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             if (AccessToken.CurrentAccessToken == null) AccessToken.CurrentAccessToken = new AccessToken { UserId = FacebookAccount.Id };
             foreach (string p in permissions ?? Enumerable.Empty<string>())
@@ -180,9 +206,9 @@ namespace Facebook.Unity
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback, IDictionary<string, string> formData)
         {
             var result = new Result();
-            if (!IsLoggedIn)
+            if (!IsInitialized || !IsLoggedIn)
             {
-                result.Error = "An active access token must be used to query information about the current user.";
+                result.Error = IsInitialized ? "An active access token must be used to query information about the current user." : "FB.Init has not been called.";
                 if (callback != null) FacebookCallbacks.Later(() => callback(result));
                 return;
             }

@@ -31,6 +31,21 @@ namespace Hexagon.Tests
         }
 
         [Fact]
+        public void A_login_kept_from_the_last_start_is_taken_up_with_the_profile()
+        {
+            LogIn();
+            string file = System.IO.Path.GetTempFileName();
+            FacebookAccount.SaveFile(file);
+            GameHost.Start();
+            FacebookAccount.LoadFile(file);
+            System.IO.File.Delete(file);
+            GameHost.Wait(4f);
+
+            Assert.True(FacebookManager.Instance.isLoggedIn);
+            Assert.Equal("Player", FacebookManager.Instance.ProfileName);
+        }
+
+        [Fact]
         public void Logging_out_from_the_facebook_screen_offers_login_again()
         {
             LogIn();
