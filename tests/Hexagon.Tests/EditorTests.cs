@@ -42,6 +42,7 @@ namespace Hexagon.Tests
             Assert.Contains("In the editor we don't actually stop", Debug.Lines);
             Assert.True(level.isPlaying);
             Assert.False(ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
+            Assert.Null(GameHost.FindTappable("Btn10Coins"));
         }
 
         [Fact]

@@ -84,7 +84,7 @@ namespace Hexagon.Tests
             foreach (Point p in Play.Points) p.pointData.Category = Point.Category.Category1;
             level.currentLevel.numMoves = 1;
             Play.Turn(Play.MiddleTile, 60f, 12f);
-            Play.Tap("LevelEndScreen/FacebookButton");
+            Play.Tap("LevelEndScreen/FBContainer/FacebookButton");
 
             Assert.Contains("publish_actions", AccessToken.CurrentAccessToken.Permissions);
             Assert.Contains("level=1", FacebookAccount.Posts.Single()["link"]);

@@ -175,6 +175,7 @@ namespace Hexagon.Tests
             Assert.Contains("levelText: Trial 1", screen);
             Assert.Contains("Amount: 10", screen);
             Assert.False(meter.transform.Find("1Star").gameObject.activeSelf);
+            Assert.Equal(new[] { 1f, 2f, 4f, 1f, 2f, 4f }, new[] { "Target1", "Target2", "Target3", "1Star", "2Stars", "3Stars" }.Select(n => meter.transform.Find(n).localPosition.y));
 
             ScoreManager.Instance.AddScore(450, Vector3.zero, Color.white);
             GameHost.Wait(4f);
@@ -252,6 +253,7 @@ namespace Hexagon.Tests
             GameHost.Wait(6f);
             Assert.True(ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
             Assert.Contains("You didn't reach the target score, wanderer", GameHost.DescribeScreen());
+            Assert.DoesNotContain("Share", GameHost.DescribeScreen());
             Assert.Equal(4, LifeManager.Instance.currentLives);
 
             Play.Tap("RetryButton");

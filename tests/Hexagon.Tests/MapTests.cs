@@ -189,17 +189,18 @@ namespace Hexagon.Tests
             Assert.Equal(10, Play.Gems);
 
             GROWManager.Instance.ShowShop();
-            Assert.Equal("€0.99", GROWManager.Instance.Btn10Coins.GetComponentInChildren<TextMesh>().text);
+            Assert.Equal("€0.99", GROWManager.Instance.Btn10Coins.transform.Find("Price").GetComponent<TextMesh>().text);
+            Assert.Equal("10 gems", GROWManager.Instance.Btn10Coins.transform.Find("Label").GetComponent<TextMesh>().text);
         }
 
         [Fact]
         public void A_message_shows_its_title_text_and_picture_and_closes()
         {
             Play.ToMap();
-            ScreenManager.Instance.ShowMessage("Turn Your Destiny", "There is no advertisement to show at this moment.", "Prefabs/UI/NoRewardGem");
+            ScreenManager.Instance.ShowMessage("A message", "There is no advertisement to show at this moment.", "Prefabs/UI/NoRewardGem");
             GameHost.Wait(0.5f);
             MessageScreen message = ScreenManager.Instance.messageScreen;
-            Assert.Contains("Turn Your Destiny", GameHost.DescribeScreen());
+            Assert.Contains("A message", GameHost.DescribeScreen());
             Assert.Equal(1, message.ExtraContainer.transform.childCount);
             Play.Tap("BtnClose");
             Assert.False(message.gameObject.activeSelf);

@@ -17,6 +17,7 @@ namespace Hexagon.Tests
             GameHost.Wait(12f);
             Assert.InRange(level.currentLevel.numSeconds, 19, 21);
             Assert.Contains("Amount: 0:2", GameHost.DescribeScreen());
+            Assert.DoesNotContain(": Moves", GameHost.DescribeScreen());
 
             GameHost.Wait(20f);
             Assert.Contains("Time's up", Play.Banner);

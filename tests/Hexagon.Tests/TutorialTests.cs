@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Hexagon;
 using Host;
@@ -38,12 +39,20 @@ namespace Hexagon.Tests
         }
 
         [Fact]
-        public void The_special_points_tutorial_tile_makes_a_special_point_from_six_blue_ones()
+        public void The_special_points_tutorial_tile_makes_a_special_point_from_six_blue_ones_and_ends_when_it_is_collected()
         {
             Play.ToChapterOne("7", 3f);
             Play.Turn(Play.MiddleTile, 120f, 6f);
-            Assert.Single(Play.Points, p => p.pointData.Type == Point.Type.Special3);
+            Point special = Assert.Single(Play.Points, p => p.pointData.Type == Point.Type.Special3);
             Assert.Contains("Nice, now connect the specialpoint with 3 other blue points.", GameHost.DescribeScreen());
+            Assert.Contains(Play.Points, p => p != special && p.pointData.Category == Point.Category.Category1);
+
+            var chain = new List<Point> { special };
+            while (chain.Count < 4) chain.Add(Play.Neighbours(chain.Last()).First(n => !chain.Contains(n) && Play.Neighbours(n).Count(chain.Contains) == 1));
+            Play.Paint(chain.ToArray());
+            LineManager.Instance.FindAndRemoveConnected();
+            GameHost.Wait(2f);
+            Assert.Contains("Well done! There are two more specialpoints to discover.", GameHost.DescribeScreen());
         }
 
         [Fact]
