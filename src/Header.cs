@@ -317,6 +317,7 @@ namespace Hexagon
 
 		public void CloseShop()
 		{
+			this.levelManager.setPause(false);
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
 			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>

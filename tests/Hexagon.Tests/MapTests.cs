@@ -16,6 +16,8 @@ namespace Hexagon.Tests
             GameHost.Wait(8f);
             IntroScreen intro = Play.Find<IntroScreen>();
             Assert.True(intro.Storyboard1.activeSelf);
+            Play.Tap("BtnStart");
+            Assert.True(Play.Find<BtnStart>().GetComponent<CircleCollider2D>().enabled);
 
             Play.Tap("NextButton");
             GameHost.Wait(5f);

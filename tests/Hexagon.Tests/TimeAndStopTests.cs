@@ -26,16 +26,16 @@ namespace Hexagon.Tests
         }
 
         [Fact]
-        public void The_clock_stops_at_zero_and_holds_while_paused()
+        public void The_clock_holds_while_the_shop_covers_the_level_and_runs_on_to_zero_after()
         {
             LevelManager level = Play.ToChapterOne("3", 1.2f);
             GameHost.Wait(3f);
-            level.setPause(true);
+            Play.Find<Header>().GotoShop();
             int seconds = level.currentLevel.numSeconds;
             GameHost.Wait(5f);
             Assert.Equal(seconds, level.currentLevel.numSeconds);
 
-            level.setPause(false);
+            Play.Tap("BtnCloseShop");
             GameHost.Wait(40f);
             Assert.Equal(0, level.currentLevel.numSeconds);
         }
@@ -94,6 +94,7 @@ namespace Hexagon.Tests
             LevelManager level = OutOfMoves(4);
             Assert.False(ScreenManager.Instance.noMoreMovesScreen.BuyMovesButton.gameObject.activeSelf);
             Assert.True(ScreenManager.Instance.noMoreMovesScreen.ShopButton.gameObject.activeSelf);
+            Assert.False(EdgeTileTurns());
 
             Play.Tap("NoMoreMovesScreen/CloseButton");
             GameHost.Wait(2f);
@@ -107,6 +108,7 @@ namespace Hexagon.Tests
             LevelManager level = Play.ToLevel();
             Play.Tap("CloseLevelButton(Clone)");
             Assert.True(ScreenManager.Instance.levelStopScreen.gameObject.activeSelf);
+            Assert.False(EdgeTileTurns());
             Play.Tap("PlayButton");
             Assert.False(ScreenManager.Instance.levelStopScreen.gameObject.activeSelf);
             Assert.True(level.isPlaying);
@@ -116,7 +118,17 @@ namespace Hexagon.Tests
             GameHost.Wait(4f);
             Assert.True(ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
             Assert.Contains("You stopped this level.", GameHost.DescribeScreen());
+            Assert.False(EdgeTileTurns());
             Assert.Equal(4, LifeManager.Instance.currentLives);
+        }
+
+        /// <summary>Turns the tile farthest from the middle of the board; true if it turned.</summary>
+        private static bool EdgeTileTurns()
+        {
+            Tile edge = Play.Tiles.OrderByDescending(t => t.transform.position.magnitude).First();
+            Quaternion before = edge.transform.rotation;
+            Play.Turn(edge);
+            return edge.transform.rotation != before;
         }
     }
 }
