@@ -1,8 +1,9 @@
 // Facebook SDK stand-in (plain stand-in: a sign-in service is not rebuilt). One local account:
 // Init and login succeed, the Graph paths the game asks for are answered from what the account
-// holds (its first name and id, the friends and app requests a test adds, the requests and posts
-// the game sends), with no network. As the SDK does, results come back later, on the next frame.
-// The host keeps the account's friends, waiting requests and login in a file between starts.
+// holds (its first name and id, the friends and app requests a test or the host's file adds, the
+// requests and posts the game sends), with no network, and only after Init. As the SDK does,
+// results come back later, on the next frame. The host keeps the account's friends, waiting
+// requests and login in a file between starts.
 // Facebook.MiniJSON.Json is a working JSON reader.
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,9 @@
 // Soomla Store stand-in (working replacement for the local inventory, written from the game's
 // calls): currencies, currency packs, single-use goods and packs, lifetime goods, balances kept in
 // a storage of the store's own, apart from PlayerPrefs (the host loads and saves it as a file),
-// purchases with a virtual item, and the store events. Purchases with the market go to Billing, a plain stand-in for the app store's billing:
-// it answers unpaid (OnMarketPurchaseCancelled) unless a test's own call sets Billing.Pays.
+// purchases with a virtual item, and the store events. Purchases with the market go to Billing, a
+// plain stand-in for the app store's billing: it answers unpaid (OnMarketPurchaseCancelled) unless
+// a test's own call sets Billing.Pays.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
