@@ -60,11 +60,14 @@ namespace Host
             Application.isPlaying = true;
             UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Game"));
             HexagonLevelEditor editor = new GameObject("HexagonLevelEditor").AddComponent<HexagonLevelEditor>();
+            BaseLevel level = Resources.Load<BaseLevel>(levelPath);
+            // The scene's camera is at the level's zoom, so the header opens above the board.
+            Camera.main.orthographicSize = level.cameraZoom;
             EngineLoop.Frame();
             GROWManager.Instance.Init();
             ScreenManager.Instance.ToggleLevelSelect(false);
             GameObject.Find("Loader").SetActive(false);
-            LevelManager.Instance.CreateLevel(Resources.Load<BaseLevel>(levelPath));
+            LevelManager.Instance.CreateLevel(level);
             return editor;
         }
 
