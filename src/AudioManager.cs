@@ -136,8 +136,8 @@ namespace Hexagon
             SFXSource.clip = clip;
             SFXSource.loop = false;
             
-            SFXSource.PlayDelayed(delay);
-            SFXSource.Play();
+            if (delay > 0f) SFXSource.PlayDelayed(delay);
+            else SFXSource.Play();
 
             // Polled once per frame; the source is removed only after playback ends.
             while(SFXSource.isPlaying)

@@ -7,6 +7,8 @@ namespace Hexagon
         public override void Start()
         {
             base.Start();
+            // Only play hides it; in edit mode the scene keeps it as it is.
+            if (!Application.isPlaying) return;
 
             // Starts hidden. It is shown only from the end of level creation until the level ends
             // or starts being destroyed.

@@ -58,7 +58,7 @@ namespace Hexagon
 
         public virtual void RemoveEvents(EventManager eManager)
         {
-            eventManager.OnLevel_Start_Destroying_Level -= EventManager_OnLevel_Start_Destroying_Level;
+            eManager.OnLevel_Start_Destroying_Level -= EventManager_OnLevel_Start_Destroying_Level;
         }
         public virtual void DisableSkin()
         {

@@ -327,8 +327,8 @@ namespace Hexagon
             }
 
             // The guide speaks only on the exact step to three, so the warning is given once per
-            // bomb.
-            if (_currentAmount == 3)
+            // bomb; a point being removed does not count down, so it does not speak.
+            if (_currentAmount == 3 && point.tag != "RemovingPoint")
             {
                 ChapterGuide _guidechapter = FindObjectOfType<ChapterGuide>();
 

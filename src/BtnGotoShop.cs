@@ -54,7 +54,8 @@ namespace Hexagon {
 		public override void OnDestroy ()
 		{
 			base.OnDestroy ();
-			// Only the balance handler is removed; the init handler removes itself when it runs.
+			// The init handler may not have run yet, so it is removed here too.
+			StoreEvents.OnSoomlaStoreInitialized -= OnStoreInitialized;
 			StoreEvents.OnCurrencyBalanceChanged -= OnCurrencyChanged;
 		}
 		

@@ -26,5 +26,11 @@ namespace Hexagon {
 		{
 			base.Update ();
 		}	
+
+		public override void OnDestroy ()
+		{
+			base.OnDestroy ();
+			EasyTouch.On_SimpleTap -= EasyTouch_On_SimpleTap;
+		}
 	}
 }

@@ -75,14 +75,11 @@ namespace Hexagon {
 		
 		#region ChapterConfig
 		/// <summary>
-		/// Runs on Unity's serialization thread, so touching the store singleton here happens off
-		/// the main thread.
+		/// Runs on Unity's serialization thread, so it touches no singleton or store; isAvailable reads
+		/// the store's balance when asked.
 		/// </summary>
 		public void OnAfterDeserialize()
 		{
-			if (GROWManager.Instance.storeInitialized){
-				Soomla.Store.StoreInventory.GetItemBalance (Name);
-			}
 			_initialized = true;
 		}
 		

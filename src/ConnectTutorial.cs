@@ -117,9 +117,9 @@ namespace Hexagon
 					this._guide.GetComponent<Guide>().SpeakLeft("Great! Now drag left or right until you connect the four blue points!", Vector3.one);
 				}
 
-				LeanTween.moveX(this._tutorialHand, this._initHandPosition.x - 2f, 0.5f).setOnComplete(() => {
+				this._pingpongTweenId = LeanTween.moveX(this._tutorialHand, this._initHandPosition.x - 2f, 0.5f).setOnComplete(() => {
 					this._pingpongTweenId = LeanTween.moveX(this._tutorialHand, this._initHandPosition.x + 2.8f, 1f).setLoopPingPong().id;
-				});
+				}).id;
 
 				// Cancels the pulse and resets the scale so the card does not stay enlarged
 				// mid-pulse.
@@ -203,7 +203,7 @@ namespace Hexagon
 				UnityEngine.Object.Destroy(this._tutorialHand);
 			}
 
-			eventManager.OnLevel_Start_Playing -= new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
+			eManager.OnLevel_Start_Playing -= new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
 			
 			eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
 			eManager.OnTile_UpdateRotate -= new EventManager.TileEvent (EventManager_OnTile_UpdateRotate);

@@ -55,15 +55,15 @@ namespace Hexagon
         }
 
         /// <summary>
-        /// c1.Equals is called directly, so a null left operand throws instead of returning false.
+        /// object.Equals takes null on either side, so a null connection compares as null.
         /// </summary>
         public static bool operator ==(Connection c1, Connection c2)
         {
-            return c1.Equals(c2);
+            return object.Equals(c1, c2);
         }
         public static bool operator !=(Connection c1, Connection c2)
         {
-            return !c1.Equals(c2);
+            return !object.Equals(c1, c2);
         }
     }
 }

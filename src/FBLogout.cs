@@ -14,6 +14,12 @@ namespace Hexagon{
             EasyTouch.On_SimpleTap += EasyTouch_On_SimpleTap;
         }
 
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+            EasyTouch.On_SimpleTap -= EasyTouch_On_SimpleTap;
+        }
+
         /// <summary>
         /// EasyTouch reports taps globally; only taps on this object log out.
         /// </summary>

@@ -165,6 +165,7 @@ namespace Hexagon
 				public void FBLogout ()
 				{
 						FB.LogOut ();
+						isLoggedIn = false;
 						eventManager.InvokeFacebookEvent (FacebookEventType.LoggedOut);
 				}
 
@@ -268,11 +269,11 @@ namespace Hexagon
 
 				public void GetFriends (IResult result)
 				{
-						// Parses the raw reply by hand. A reply without a data key leaves the list
-						// empty instead of keeping stale friends.
+						// Parses the raw reply by hand. A reply that is not JSON or has no data key
+						// leaves the list empty instead of keeping stale friends.
 						var dict = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
 						List<object> data;
-						if (dict.TryGetValue ("data", out object raw) && (data = raw as List<object>) != null) {
+						if (dict != null && dict.TryGetValue ("data", out object raw) && (data = raw as List<object>) != null) {
 								List<FBFriend> fbFriends = new List<FBFriend> ();
 								data.ForEach (item => {
 										var itemDict = (Dictionary<string, object>)item;

@@ -120,11 +120,11 @@ namespace Hexagon
 
         IEnumerator WaitForProfilePic()
         {
-            // Waits for the profile picture download, then builds a sprite centred on its pivot
-            // from the full texture.
+            // Waits for the profile picture download, then, unless it failed, builds a sprite
+            // centred on its pivot from the full texture.
             WWW www = new WWW(MonoSingleton<FacebookManager>.Instance.ProfilePicURL);
             yield return www;
-            if (www != null)
+            if (string.IsNullOrEmpty(www.error))
             {
                 ProfilePic.GetComponent<SpriteRenderer>().sprite = Sprite.Create(www.texture, new Rect(0,0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
             }

@@ -157,7 +157,7 @@ namespace Hexagon
                     {
                         this.point.transform.position, 
                         tile.transform.position
-                    }, 1.0f, LineType.Discrete);
+                    }, 1.0f, LineType.Continuous);
                     _line.layer = LayerMask.NameToLayer("Lines");
                     _line.SetColor(this.point.pointData.GetFillColor());
                 }            

@@ -288,6 +288,7 @@ namespace Hexagon
 
 		private void EventManager_OnLevel_Start_Playing()
 		{
+			this.eventManager.OnLevel_Start_Playing -= new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Playing);
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
 			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>

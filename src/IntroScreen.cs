@@ -28,7 +28,7 @@ namespace Hexagon
 		
 		/// <summary>
 		/// Tracks the page currently shown, 1 to 5. NextScreen advances it after showing the next
-		/// page and resets it to 1 when leaving from page 5.
+		/// page; OnEnable and leaving from page 5 reset it to 1.
 		/// </summary>
 		private int _storyboardNum = 1;
 				
@@ -88,8 +88,8 @@ namespace Hexagon
 		
 		public override void OnEnable()
 		{
-			// Only page 1 visible on enable; the page counter is not reset here, only on closing
-			// from page 5.
+			// Only page 1 visible on enable, and the page counter back at page 1.
+			_storyboardNum = 1;
 			Storyboard1.SetActive(true);
 			Storyboard2.SetActive(false);
 			Storyboard3.SetActive(false);

@@ -44,6 +44,8 @@ namespace Hexagon {
             EndReason = LevelEndReason.Bomb_Exploded;
             Messages.Add("You're lost in darkness, wanderer");
             Completed = false;
+            MonoSingleton<AudioManager>.Instance.PlaySFX(MonoSingleton<AudioManager>.Instance.LevelFailed, 0f);
+            Title = levelManager.currentLevel.name.Replace("Level", "Level ") + " failed";
             levelManager.StopLevel();
         }
 

@@ -244,11 +244,12 @@ namespace Hexagon {
             }
             yield return null;
             cnt = 0;
-            // cnt is never raised in this loop, so points are all created in a single frame.
+            // Points are created five per frame too.
             foreach (KeyValuePair<Vector3, BasePoint> kvp in _currentLevel.points)
             {
                 this.CreatePoint(kvp.Key, kvp.Value);
 
+                cnt++;
                 if (cnt == 5)
                 {
                     cnt = 0;
@@ -450,8 +451,10 @@ namespace Hexagon {
 
         public void EndLevel()
         {
-            // Stops the clock by name in case EndLevel is called directly without StopLevel.
+            // Stops the clock by name in case EndLevel is called directly without StopLevel; touch
+            // comes back in case the clock was stopped during its start message.
             StopCoroutine("LevelClock");
+            EasyTouch.SetEnabled(true);
             eventManager.InvokeLevelEvent(LevelEventType.Stop_Playing_Level);
             if (!_levelEndStatus.Completed)
             {
@@ -538,6 +541,7 @@ namespace Hexagon {
         public void DestroyCurrentLevel()
         {
             StopCoroutine("LevelClock");
+            EasyTouch.SetEnabled(true);
             // Raised before destruction so listeners can release references to tiles and points
             // while they still exist.
             _isDestroyingLevel = true;

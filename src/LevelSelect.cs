@@ -86,8 +86,6 @@ namespace Hexagon {
 					});
 				});
 
-				CheckForFacebookRequests();
-
 				EasyTouch.On_TouchStart += EasyTouch_On_TouchStart;
 				EasyTouch.On_SwipeStart	+= EasyTouch_On_SwipeStart;
 				EasyTouch.On_Swipe += EasyTouch_On_Swipe;
@@ -96,8 +94,8 @@ namespace Hexagon {
 		}
 
 		private void EasyTouch_On_TouchStart(Gesture gesture) {
-			// A new touch by the swiping finger stops the fling at once.
-			if (!this._scrollEnabled || this._fingerIndex != gesture.fingerIndex) return;
+			// A new touch stops the fling at once, unless another finger is swiping.
+			if (!this._scrollEnabled || (this._fingerIndex != -1 && this._fingerIndex != gesture.fingerIndex)) return;
 			this._easingSpeedX = 0;
 		}
 		
@@ -232,7 +230,7 @@ namespace Hexagon {
 				Vector3 moveToPos = guidePosition + new Vector3(0, 1.4f, 0);
 				moveToPos.z = -5;
 
-				if(_guide != null && _guide.transform.position != moveToPos) {
+				if(_guide != null && _guide.transform.localPosition != moveToPos) {
 					_isAnimating = true;
 
 					if(guideHasChanged) {
@@ -367,9 +365,10 @@ namespace Hexagon {
         }
 
 		/// <summary>
-		/// Each request id and sender id is collected in Rids and Fids. An "askfor" request opens
-		/// the send-lives screen. Any other action type shows the gift message, deletes every
-		/// collected request and grants one life. This happens once per such request in the batch.
+		/// Each request id and sender id of this reply is collected in Rids and Fids, cleared first.
+		/// An "askfor" request opens the send-lives screen. Any other action type shows the gift
+		/// message, deletes every collected request and grants one life. This happens once per such
+		/// request in the batch.
 		/// </summary>
 		private void ReadAllRequestsCallback(Facebook.Unity.IResult result)
 		{
@@ -383,6 +382,8 @@ namespace Hexagon {
 				
 				if (!string.IsNullOrEmpty(result.RawResult))
 				{
+					Rids.Clear();
+					Fids.Clear();
 					dict0 = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
 					dict1 = dict0["data"] as List<object>;
@@ -404,7 +405,7 @@ namespace Hexagon {
 								id = string.Empty;
 							}
 
-							fromItem = requestItem ["from"] as Dictionary<string, object>;
+							fromItem = (requestItem.TryGetValue("from", out object from) ? from as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
 
 							string from_id = getDataValueForKey(fromItem, "id");
 							if (!string.IsNullOrEmpty(from_id))

@@ -113,12 +113,12 @@ namespace Hexagon
                 if(levelManager.currentLevel.hasObjectives)
                 {
                     ScorePoints.text = string.Empty;
-                    // _objectiveTypes is never filled here, so each objective passes the check and
-                    // the text left is the last objective's description.
+                    // Each kind of objective is described once, one line each.
                     levelManager.currentLevel.objectives.ForEach((objective) => {
                         if(_objectiveTypes.IndexOf(objective.GetType()) == -1)
                         {
-                            objectiveText = objective.getDescription();
+                            _objectiveTypes.Add(objective.GetType());
+                            objectiveText += (objectiveText.Length > 0 ? "\n" : string.Empty) + objective.getDescription();
                         }
                     });
                 }

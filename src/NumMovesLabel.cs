@@ -65,8 +65,8 @@ namespace Hexagon
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
             base.gameObject.SetActive(false);
-            this.GetComponentInChildren<ParticleSystem>().Stop();
-            this.GetComponentInChildren<ParticleSystem>().Clear();
+            this.GetComponentInChildren<ParticleSystem>(true).Stop();
+            this.GetComponentInChildren<ParticleSystem>(true).Clear();
             this.UpdatePosition();
             this.StopCoroutine("UpdateTime");
             // The move handler is attached per moves level, so it is removed here to avoid double
@@ -94,8 +94,8 @@ namespace Hexagon
         private void EventManager_OnLevel_Ended()
         {
             base.gameObject.SetActive(false);
-            this.GetComponentInChildren<ParticleSystem>().Stop();
-            this.GetComponentInChildren<ParticleSystem>().Clear();
+            this.GetComponentInChildren<ParticleSystem>(true).Stop();
+            this.GetComponentInChildren<ParticleSystem>(true).Clear();
         }
 
         private IEnumerator UpdateTime()
@@ -124,8 +124,8 @@ namespace Hexagon
                     this.Clock.SetActive(true);
                 }
 
-                base.GetComponentInChildren<ParticleSystem>().Stop();
-                base.GetComponentInChildren<ParticleSystem>().Clear();
+                base.GetComponentInChildren<ParticleSystem>(true).Stop();
+                base.GetComponentInChildren<ParticleSystem>(true).Clear();
             }
         }
     }

@@ -159,9 +159,9 @@ namespace Hexagon
             {
                 // Generated children are removed before Init builds them again, so repeated editor
                 // calls do not stack copies.
-                foreach (Transform child in transform)
+                while (transform.childCount > 0)
                 {
-                    DestroyImmediate(child.gameObject);
+                    DestroyImmediate(transform.GetChild(0).gameObject);
                 }
                 if (pointData != null)
                 {
@@ -190,6 +190,7 @@ namespace Hexagon
                     eventManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
                     eventManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
                     eventManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
+                    eventManager.OnLevel_Stop_Collecting_Points -= EventManager_OnLevel_Stop_Collecting_Points;
                 }
                 catch(Exception) { }
             }

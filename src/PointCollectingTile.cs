@@ -120,11 +120,11 @@ namespace Hexagon
       // Clearing here lets isMet report false after the tile is torn down.
       this._collectedPoints.Clear ();
 
-      eventManager.OnPoint_End_Collecting -= EventManager_OnPoint_Collected;
+      eManager.OnPoint_End_Collecting -= EventManager_OnPoint_Collected;
 
       eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
       eManager.OnTile_StopRotate -= new EventManager.TileEvent (EventManager_OnTile_StopRotate);
-      eventManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+      eManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
 
       base.RemoveEvents (eManager);
     }
@@ -140,8 +140,8 @@ namespace Hexagon
       {
         this._collectedPoints.Add (point.pointData.Category);
 
-        // UpdateSkin reloads the child references and reads the current fill and ghost scales as
-        // the new base scales for the tweens below.
+        // UpdateSkin reloads the child references; the base scales for the tweens below stay those
+        // read before the first point.
         UpdateSkin ();
 
         // Once met, the handler detaches itself, so later points are no longer counted and the
@@ -279,10 +279,13 @@ namespace Hexagon
       this._amountLabel = tile.transform.Find ("base/AmountLabel").GetComponent<TextMesh>();
       this._animator = _center.GetComponent<Animator>();
 
-      // The current scales become the base for the collect tweens, so calling this mid-tween takes
-      // the partly scaled value as the base.
-      this._initCollectScale = this._fill.transform.localScale;
-      this._initGhostScale = this._ghost.transform.localScale;
+      // The scales before any point is collected are the base for the collect tweens, so a call
+      // mid-tween does not take a partly scaled value as the base.
+      if (this._collectedPoints.Count == 0)
+      {
+        this._initCollectScale = this._fill.transform.localScale;
+        this._initGhostScale = this._ghost.transform.localScale;
+      }
 
       base.UpdateSkin ();
     }

@@ -50,8 +50,8 @@ namespace Hexagon
         public void RateNow(Gesture gesture)
         {
             UniRate.Instance.SendMessage("UniRateUserWantToRate");
-            // Subscribed on every tap, so opening the screen several times adds the handler more
-            // than once. The flag it sets is the same either way.
+            // Removed before it is added, so tapping again keeps one subscription.
+            UniRate.Instance.OnUserAttemptToRate -= UniRate_OnUserAttemptToRate;
             UniRate.Instance.OnUserAttemptToRate += UniRate_OnUserAttemptToRate;
             Close(gesture);
         }
@@ -67,6 +67,7 @@ namespace Hexagon
         public void RemindMeLater(Gesture gesture)
         {
             UniRate.Instance.SendMessage("UniRateUserWantRemind");
+            UniRate.Instance.OnUserWantReminderToRate -= UniRate_OnUserWantReminderToRate;
             UniRate.Instance.OnUserWantReminderToRate += UniRate_OnUserWantReminderToRate;
             Close(gesture);
         }

@@ -14,6 +14,11 @@ namespace Hexagon {
 			EasyTouch.On_SimpleTap += EasyTouch_On_SimpleTap;
 		}
 
+		public override void OnDestroy() {
+			base.OnDestroy();
+			EasyTouch.On_SimpleTap -= EasyTouch_On_SimpleTap;
+		}
+
 		private void EasyTouch_On_SimpleTap( Gesture gesture ) {
 			if(gesture.pickedObject == gameObject) {
 				ClearData();

@@ -112,10 +112,10 @@ namespace Hexagon
 
                 // The hand slides 2 units left, then sways to x + 2.8 and back. The sway id is
                 // kept so that stop, update and cleanup can cancel it.
-                LeanTween.moveX(_tutorialHand, _initHandPosition.x - 2f, 0.5f).setOnComplete(() =>
+                _pingpongTweenId = LeanTween.moveX(_tutorialHand, _initHandPosition.x - 2f, 0.5f).setOnComplete(() =>
                 {
                     _pingpongTweenId = LeanTween.moveX(_tutorialHand, _initHandPosition.x + 2.8f, 1.0f).setLoopPingPong().id;
-                });
+                }).id;
 
                 // The arrows are hidden during the drag and shown again in StopRotate.
                 _leftArrow.gameObject.SetActive(false);
@@ -206,7 +206,7 @@ namespace Hexagon
                 UnityEngine.Object.Destroy(_tutorialHand);
             }
 
-            eventManager.OnLevel_Start_Playing -= EventManager_OnLevel_Start_Playing;
+            eManager.OnLevel_Start_Playing -= EventManager_OnLevel_Start_Playing;
             eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
             eManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
             eManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;

@@ -29,9 +29,9 @@ namespace Hexagon
                     material.SetColor("_Color", p.GetFillColor());
                     trail.GetComponent<ParticleSystem>().startColor = p.GetFillColor();
                     
-                    // The move duration is 0.5 minus this stagger, so start plus duration is
-                    // always 0.5s. Every trail therefore arrives at the same moment.
-                    float delayF = i / 10;
+                    // Each trail starts 0.1s after the one before and moves for 0.5 minus that
+                    // stagger, so the first five arrive together at 0.5s and the rest at once.
+                    float delayF = i / 10f;
                     LeanTween.move(trail, new Vector3(p.points[i].transform.position.x, p.points[i].transform.position.y, -2f), 0.5f - delayF)
                         .setDelay(delayF)
                         .setOnComplete(() =>
@@ -52,26 +52,21 @@ namespace Hexagon
                        .setEase(LeanTweenType.easeOutQuad);
                    });
 
-                // The fade ring grows to 4 in 0.15s. The fade-out below starts from its completion
-                // and adds delay a second time, so the parts wait roughly twice the delay in
-                // total.
+                // The fade ring grows to 4 in 0.15s after the delay; the fade-out below starts from
+                // its completion.
                 LeanTween.scale(p.fadeSpline.gameObject, Vector3.one * 4f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.15f)
                    .setDelay(delay)
                    .setOnComplete(() =>
                    {
                        LeanTween.scale(p.outlineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.shineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.colorSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        LeanTween.alpha(p.fadeSpline.gameObject, 0f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        // The first ring jumps to 2.2, then grows to 8 and fades over 0.75s.
                        LeanTween.scale(p.pulse1Spline.gameObject, Vector3.one * 2.2f, 0f)

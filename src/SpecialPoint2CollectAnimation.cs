@@ -72,25 +72,21 @@ namespace Hexagon
                    });
 
 
-                // The fade ring grows to 4 in 0.15s. The fade-out below starts from its completion
-                // and adds delay again.
+                // The fade ring grows to 4 in 0.15s after the delay; the fade-out below starts from
+                // its completion.
                 LeanTween.scale(p.fadeSpline.gameObject, Vector3.one * 4f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.15f)
                    .setDelay(delay)
                    .setOnComplete(() =>
                    {
                        LeanTween.scale(p.outlineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.shineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.colorSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        LeanTween.alpha(p.fadeSpline.gameObject, 0f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        // Rings start at 1.6 here, smaller than the 2.2 used by the other special
                        // points.

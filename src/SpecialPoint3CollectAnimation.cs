@@ -65,25 +65,21 @@ namespace Hexagon
                    });
 
 
-                // The fade ring grows to 4 in 0.15s. The parts then shrink and fade with delay
-                // applied a second time.
+                // The fade ring grows to 4 in 0.15s after the delay; the parts then shrink and
+                // fade.
                 LeanTween.scale(p.fadeSpline.gameObject, Vector3.one * 4f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.15f)
                    .setDelay(delay)
                    .setOnComplete(() =>
                    {
                        LeanTween.scale(p.outlineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.shineSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
                        LeanTween.scale(p.colorSpline.gameObject, Vector3.zero, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        LeanTween.alpha(p.fadeSpline.gameObject, 0f, MonoSingleton<LevelManager>.Instance.isCreatingLevel ? 0f : 0.75f)
-                       .setEase(LeanTweenType.easeInOutBack)
-                       .setDelay(delay);
+                       .setEase(LeanTweenType.easeInOutBack);
 
                        // The first ring jumps to 2.2, then expands to 8 and fades over 0.75s.
                        LeanTween.scale(p.pulse1Spline.gameObject, Vector3.one * 2.2f, 0f)

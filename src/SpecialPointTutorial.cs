@@ -98,10 +98,10 @@ namespace Hexagon
                     _guide.GetComponent<Guide>().SpeakLeft("Great! Now connect all 6 blue points and receive a special point!", Vector3.one);
                 }
 
-                LeanTween.moveX(_tutorialHand, _initHandPosition.x - 2f, 0.5f).setOnComplete(() =>
+                _pingpongTweenId = LeanTween.moveX(_tutorialHand, _initHandPosition.x - 2f, 0.5f).setOnComplete(() =>
                 {
                     _pingpongTweenId = LeanTween.moveX(_tutorialHand, _initHandPosition.x + 2.8f, 1.0f).setLoopPingPong().id;
-                });
+                }).id;
 
                 // Stop card pulsing when rotation starts, if not already stopped
                 if (_cardSprite && _cardSprite.gameObject)

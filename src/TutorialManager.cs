@@ -61,9 +61,9 @@ public class TutorialManager : BaseManager<TutorialManager>
 	
 	private void EventManager_OnLevel_Start_Destroying_Level()
 	{
-		// Destroys the components but leaves them in the list, so the list keeps references to
-		// destroyed objects.
+		// Destroys the components and empties the list.
 		_currentTutorials.ForEach(tutorial => Destroy(tutorial));
+		_currentTutorials.Clear();
 	}
 
 	//--- Tutorial Methods ---

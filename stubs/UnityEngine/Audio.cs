@@ -26,13 +26,13 @@ namespace UnityEngine
             set { _volume = Mathf.Clamp01(value); }
         }
 
-        /// <summary>Playing, unless a clip that does not loop has run out.</summary>
+        /// <summary>Playing (from PlayDelayed on, as Unity has it), unless a clip that does not loop has run out.</summary>
         public bool isPlaying
         {
             get
             {
                 if (_playing && !loop && clip && Time.time >= _startAt + clip.length) _playing = false;
-                return _playing && Time.time >= _startAt;
+                return _playing;
             }
         }
 

@@ -39,6 +39,8 @@ namespace UnityEngine
             get { return children.Count; }
         }
 
+        public Transform GetChild(int index) => children[index];
+
         public void SetParent(Transform newParent)
         {
             SetParent(newParent, true);

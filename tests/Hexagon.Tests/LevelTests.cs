@@ -120,6 +120,12 @@ namespace Hexagon.Tests
             Assert.True(lines.canPointsConnect(chain[0], chain[1]));
             chain[1].pointData.Type = Point.Type.Default;
             Assert.False(lines.canPointsConnect(chain[0], chain[1]));
+
+            Connection none = null;
+            Connection link = new Connection { point1 = chain[0], point2 = chain[1] };
+            Assert.True(none == null);
+            Assert.True(none != link);
+            Assert.True(new Connection { point1 = chain[1], point2 = chain[0] } == link);
         }
 
         [Fact]

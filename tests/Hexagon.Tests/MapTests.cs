@@ -106,6 +106,11 @@ namespace Hexagon.Tests
             Play.Tap("ChapterButton_Wolf(Clone)");
             Assert.True(Play.Chapter(0).isAvailable);
             Assert.True(Play.Chapter(0).LevelList[0].isAvailable);
+
+            // The doors' sound waits 1.5 s for them, so it still plays after its clip's length.
+            AudioManager audio = AudioManager.Instance;
+            GameHost.Wait(1.6f);
+            Assert.Contains(audio.GetComponents<AudioSource>(), s => s.clip == audio.ShowHideScreen && s.isPlaying);
         }
 
         [Fact]

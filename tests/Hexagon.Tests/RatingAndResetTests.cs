@@ -91,6 +91,23 @@ namespace Hexagon.Tests
         }
 
         [Fact]
+        public void Once_the_reset_rating_and_logout_buttons_are_gone_a_tap_on_nothing_does_none_of_their_work()
+        {
+            Play.ToMap();
+            Play.Tap("BtnFacebook");
+            Play.CompleteChapter(0);
+            UnityEngine.Object.Destroy(Play.Find<ResetScoresButton>().gameObject);
+            UnityEngine.Object.Destroy(Play.Find<BtnOpenRate>().gameObject);
+            UnityEngine.Object.Destroy(Play.Find<FBLogout>().gameObject);
+            GameHost.Wait(0.5f);
+
+            GameHost.TapAt(new Vector2(1, 1));
+            Assert.True(PlayerPrefs.HasKey("Level0001_completed"));
+            Assert.NotEqual("Rating reset", Play.Banner);
+            Assert.True(Facebook.Unity.FB.IsLoggedIn);
+        }
+
+        [Fact]
         public void Reset_rating_counts_uses_again_and_says_so()
         {
             Play.ToMap();

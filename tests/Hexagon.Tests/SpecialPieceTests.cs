@@ -149,6 +149,29 @@ namespace Hexagon.Tests
         }
 
         [Fact]
+        public void Each_point_the_pond_collects_sets_its_fill_from_the_count_and_its_first_size()
+        {
+            Play.ToChapterTwo("76");
+            Tile pond = Play.Tiles.First(t => t.TileData.Type == Tile.Type.PointCollecting);
+            PointCollectingTile data = (PointCollectingTile)pond.TileData;
+            Transform fill = pond.transform.Find("base/Fill");
+            Vector3 full = fill.localScale;
+            Play.Paint();
+
+            foreach (Point point in Play.Points.Take(2).ToList())
+            {
+                EventManager.Instance.InvokeTileEvent(pond, TileEventType.Start_Rotate);
+                point.MarkForCollection();
+                EventManager.Instance.InvokeTileEvent(pond, TileEventType.Stop_Rotate);
+                Play.WaitFor(() => !LineManager.Instance.isRemoving);
+                GameHost.Wait(1f);
+            }
+
+            Assert.InRange(data.collectedPoints.Count, 2, 7);
+            Assert.Equal(full.x * (1f - data.collectedPoints.Count / 8f * 0.5f), fill.localScale.x, 3);
+        }
+
+        [Fact]
         public void With_objectives_left_the_level_fails_at_no_moves_with_their_messages()
         {
             LevelManager level = Play.ToChapterTwo("51");

@@ -26,6 +26,19 @@ namespace Hexagon.Tests
         }
 
         [Fact]
+        public void A_timed_level_ended_during_its_start_message_gives_the_touch_back()
+        {
+            LevelManager level = Play.ToChapterOne("3", 1.2f);
+            Assert.Contains("Time started", Play.Banner);
+            level.EndLevel();
+            Play.WaitFor(() => ScreenManager.Instance.levelEndScreen.gameObject.activeSelf);
+            GameHost.Wait(3f);
+
+            Play.Tap("RetryButton");
+            Play.WaitFor(() => ScreenManager.Instance.levelStartScreen.gameObject.activeSelf);
+        }
+
+        [Fact]
         public void The_clock_holds_while_the_shop_covers_the_level_and_runs_on_to_zero_after()
         {
             LevelManager level = Play.ToChapterOne("3", 1.2f);
