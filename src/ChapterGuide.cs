@@ -22,18 +22,18 @@ namespace Hexagon
             base.gameObject.SetActive(false);
             // Subscriptions are never removed, so this object must outlive every level it reacts
             // to.
-            this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-            this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
-            this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
-            this.eventManager.OnTile_MoveUsed += new EventManager.TileEvent(this.EventManager_OnTile_MoveUsed);
-            EasyTouch.On_SimpleTap += new EasyTouch.SimpleTapHandler(this.EasyTouch_On_SimpleTap);
+            this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+            this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
+            this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
+            this.eventManager.OnTile_MoveUsed += this.EventManager_OnTile_MoveUsed;
+            EasyTouch.On_SimpleTap += this.EasyTouch_On_SimpleTap;
         }
 
         private void EventManager_OnTile_MoveUsed(Tile tile, float amount)
         {
-            // Fires only when the count is exactly 5 in moves mode (type 0), so the warning shows
+            // Fires only when the count is exactly 5 in moves mode, so the warning shows
             // once per level as moves drop through 5.
-            if (this.levelManager.currentLevel.numMoves == 5 && (int)this.levelManager.currentLevel.movesType == 0)
+            if (this.levelManager.currentLevel.numMoves == 5 && this.levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
             {
                 this._guidechapter.GetComponent<Guide>().Speak("You're running out of moves, starchild!", new Vector3(0.4f, 0.4f, 0.4f), 0f);
                 // The balloon and its text are moved to the "Guides" layer so the warning draws

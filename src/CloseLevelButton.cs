@@ -13,9 +13,9 @@ namespace Hexagon
             base.Start();
             base.gameObject.SetActive(false);
             OnClickHandler = this.OnClick_OpenLevelStopScreen;
-            this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-            this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
-            this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
+            this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+            this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
+            this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
         }
 
         /// <summary>

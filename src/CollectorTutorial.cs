@@ -42,16 +42,16 @@ namespace Hexagon
 
 				this._initHandPosition = _tutorialHand.transform.position;
 
-				eventManager.OnLevel_Start_Playing += new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
+				eventManager.OnLevel_Start_Playing += EventManager_OnLevel_Start_Playing;
 
-				eventManager.OnTile_StartRotate += new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-				eventManager.OnTile_UpdateRotate += new EventManager.TileEvent (EventManager_OnTile_UpdateRotate);
+				eventManager.OnTile_StartRotate += EventManager_OnTile_StartRotate;
+				eventManager.OnTile_UpdateRotate += EventManager_OnTile_UpdateRotate;
 
-				eventManager.OnTile_MoveUsed += new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+				eventManager.OnTile_MoveUsed += EventManager_OnTile_MoveUsed;
 
 				// Listens to the start of collecting while the base class counts at the end of
 				// collecting, so isMet here reflects points counted before this one.
-				eventManager.OnPoint_Begin_Collecting += new EventManager.PointEvent (EventManager_OnPoint_Collected);
+				eventManager.OnPoint_Begin_Collecting += EventManager_OnPoint_Collected;
 			}
 		}
 
@@ -90,14 +90,14 @@ namespace Hexagon
 				UnityEngine.Object.Destroy(this._tutorialHand);
 			}
 
-			eManager.OnLevel_Start_Playing -= new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
+			eManager.OnLevel_Start_Playing -= EventManager_OnLevel_Start_Playing;
 
-			eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-			eManager.OnTile_UpdateRotate -= new EventManager.TileEvent (EventManager_OnTile_UpdateRotate);
+			eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
+			eManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
 
-			eManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+			eManager.OnTile_MoveUsed -= EventManager_OnTile_MoveUsed;
 
-			eManager.OnPoint_Begin_Collecting -= new EventManager.PointEvent (EventManager_OnPoint_Collected);
+			eManager.OnPoint_Begin_Collecting -= EventManager_OnPoint_Collected;
 
 			base.RemoveEvents (eManager);
 		}

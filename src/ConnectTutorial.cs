@@ -75,12 +75,12 @@ namespace Hexagon
 				_leftArrow = tile.transform.Find ("base/ArrowLeft/Inline").GetComponent<SpriteRenderer> ();
 				_rightArrow = tile.transform.Find ("base/ArrowRight/Inline").GetComponent<SpriteRenderer> ();
 
-				eventManager.OnLevel_Start_Playing += new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
-				eventManager.OnTile_StartRotate += new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-				eventManager.OnTile_UpdateRotate += new EventManager.TileEvent (EventManager_OnTile_UpdateRotate);
-				eventManager.OnTile_StopRotate += new EventManager.TileEvent (EventManager_OnTile_StopRotate);
+				eventManager.OnLevel_Start_Playing += EventManager_OnLevel_Start_Playing;
+				eventManager.OnTile_StartRotate += EventManager_OnTile_StartRotate;
+				eventManager.OnTile_UpdateRotate += EventManager_OnTile_UpdateRotate;
+				eventManager.OnTile_StopRotate += EventManager_OnTile_StopRotate;
 
-				eventManager.OnTile_MoveUsed += new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+				eventManager.OnTile_MoveUsed += EventManager_OnTile_MoveUsed;
 
 				// Let the card bounce so the player sees when he/she needs to press it
 				LeanTween.scale (this._cardSprite.gameObject, this._cardSprite.transform.localScale * 1.15f, 0.5f).setLoopPingPong();
@@ -203,13 +203,13 @@ namespace Hexagon
 				UnityEngine.Object.Destroy(this._tutorialHand);
 			}
 
-			eManager.OnLevel_Start_Playing -= new EventManager.LevelEvent (EventManager_OnLevel_Start_Playing);
+			eManager.OnLevel_Start_Playing -= EventManager_OnLevel_Start_Playing;
 			
-			eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-			eManager.OnTile_UpdateRotate -= new EventManager.TileEvent (EventManager_OnTile_UpdateRotate);
-			eManager.OnTile_StopRotate -= new EventManager.TileEvent (EventManager_OnTile_StopRotate);
+			eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
+			eManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
+			eManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
 			
-			eManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+			eManager.OnTile_MoveUsed -= EventManager_OnTile_MoveUsed;
 
 			base.RemoveEvents (eManager);
 		}

@@ -34,10 +34,10 @@ namespace Hexagon
 				this._cardSprite.transform.localScale = Vector3.one;
 				this._cardSprite.sprite = levelManager.tileDefaultCard;
 
-				eventManager.OnTile_MoveUsed += new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+				eventManager.OnTile_MoveUsed += EventManager_OnTile_MoveUsed;
 
-				eventManager.OnTile_StartRotate += new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-				eventManager.OnTile_StopRotate += new EventManager.TileEvent (EventManager_OnTile_StopRotate);
+				eventManager.OnTile_StartRotate += EventManager_OnTile_StartRotate;
+				eventManager.OnTile_StopRotate += EventManager_OnTile_StopRotate;
 
 				this._leftArrow = tile.gameObject.transform.Find ("base/ArrowLeft/Inline").GetComponent<SpriteRenderer> ();
 				this._rightArrow = tile.gameObject.transform.Find ("base/ArrowRight/Inline").GetComponent<SpriteRenderer> ();
@@ -129,10 +129,10 @@ namespace Hexagon
 		/// </summary>
 		public override void RemoveEvents (EventManager eManager)
 		{
-			eManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+			eManager.OnTile_MoveUsed -= EventManager_OnTile_MoveUsed;
 
-			eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-			eManager.OnTile_StopRotate -= new EventManager.TileEvent (EventManager_OnTile_StopRotate);
+			eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
+			eManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
 
 			base.RemoveEvents (eManager);
 		}

@@ -46,7 +46,7 @@ namespace Hexagon
 		public override void Start()
 		{
 			base.Start();
-			this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
+			this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
 			this.SetSizeAndPosition();
 		}
 
@@ -143,7 +143,7 @@ namespace Hexagon
 			this.levelManager.CreateLevel(this.levelManager.loadedLevel);
 			// Subscribed after CreateLevel is called; this handler removes itself when it runs, so
 			// it fires once per retry.
-			this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
+			this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
 			yield break;
 		}
 
@@ -165,9 +165,9 @@ namespace Hexagon
 			Camera.main.orthographicSize = 6f;
 			// Drops any level flow handlers still attached so leaving mid-level does not fire them
 			// later.
-			this.eventManager.OnLevel_Start_Playing -= new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Playing);
-			this.eventManager.OnLevel_Stop_Creating_Level -= new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-			this.eventManager.OnLevel_Stop_Loading -= new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Loading);
+			this.eventManager.OnLevel_Start_Playing -= this.EventManager_OnLevel_Start_Playing;
+			this.eventManager.OnLevel_Stop_Creating_Level -= this.EventManager_OnLevel_Stop_Creating_Level;
+			this.eventManager.OnLevel_Stop_Loading -= this.EventManager_OnLevel_Stop_Loading;
 			this.screenManager.ToggleLevelSelect(true);
 			this.screenManager.ToggleLevelEndScreen(false);
 			this.screenManager.ToggleLevelStartScreen(false);
@@ -257,8 +257,8 @@ namespace Hexagon
 					this._isClosed = true;
 					// Load and create handlers are attached per load and each removes itself,
 					// giving the chain load, create, start screen, play.
-					this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-					this.eventManager.OnLevel_Stop_Loading += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Loading);
+					this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+					this.eventManager.OnLevel_Stop_Loading += this.EventManager_OnLevel_Stop_Loading;
 					this.screenManager.ToggleLevelSelect(false);
 					this.levelManager.LoadLevel(lvlConfig);
 				});
@@ -271,24 +271,24 @@ namespace Hexagon
 
 		private void EventManager_OnLevel_Stop_Loading()
 		{
-			this.eventManager.OnLevel_Stop_Loading -= new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Loading);
+			this.eventManager.OnLevel_Stop_Loading -= this.EventManager_OnLevel_Stop_Loading;
 			this.levelManager.CreateLevel(this.levelManager.loadedLevel);
 			this.SetSizeAndPosition();
 		}
 
 		private void EventManager_OnLevel_Stop_Creating_Level()
 		{
-			this.eventManager.OnLevel_Stop_Creating_Level -= new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
+			this.eventManager.OnLevel_Stop_Creating_Level -= this.EventManager_OnLevel_Stop_Creating_Level;
 			// Play handler is added here, not in Start, so the header only reopens for a level
 			// that went through this flow.
-			this.eventManager.OnLevel_Start_Playing += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Playing);
+			this.eventManager.OnLevel_Start_Playing += this.EventManager_OnLevel_Start_Playing;
 			this.ShowLoader();
 			this.screenManager.ToggleLevelStartScreen(true);
 		}
 
 		private void EventManager_OnLevel_Start_Playing()
 		{
-			this.eventManager.OnLevel_Start_Playing -= new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Playing);
+			this.eventManager.OnLevel_Start_Playing -= this.EventManager_OnLevel_Start_Playing;
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
 			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>

@@ -10,9 +10,9 @@ namespace Hexagon
         {
             base.Start();
             base.gameObject.SetActive(false);
-            this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-            this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
-            this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
+            this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+            this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
+            this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
         }
 
         private void EventManager_OnLevel_Ended()

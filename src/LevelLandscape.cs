@@ -18,8 +18,8 @@ namespace Hexagon
         {
             base.Start();
             base.gameObject.SetActive(false);
-            this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-            this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
+            this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+            this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
         }
 
         private void EventManager_OnLevel_Start_Destroying_Level()

@@ -37,8 +37,8 @@ namespace Hexagon {
 
 		public void Refresh() {
 			this.livesAmount.text = LifeManager.Instance.currentLives.ToString();
-			// Five is treated as the full count here: below it the timer shows.
-			if(LifeManager.Instance.currentLives < 5) {
+			// Below the full count the timer shows.
+			if(LifeManager.Instance.currentLives < LifeManager.MAX_LIVES) {
 				this.nextLifeTimer.gameObject.SetActive(true);
 			} else {
 				this.nextLifeTimer.gameObject.SetActive(false);

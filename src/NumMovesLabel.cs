@@ -5,7 +5,7 @@ namespace Hexagon
     using UnityEngine;
 
     /// <summary>
-    /// Moves or time left, with a hand icon for moves levels (type 0) and a clock for time levels.
+    /// Moves or time left, with a hand icon for moves levels and a clock for time levels.
     /// </summary>
     public class NumMovesLabel : BaseMonoBehaviour
     {
@@ -19,10 +19,10 @@ namespace Hexagon
             this.Hand.SetActive(false);
             this.Clock.SetActive(false);
             base.gameObject.SetActive(false);
-            this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-            this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
-            this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
-            this.eventManager.OnLevel_Moves_Added += new EventManager.LevelEvent(this.EventManager_OnLevel_Moves_Added);
+            this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+            this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
+            this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
+            this.eventManager.OnLevel_Moves_Added += this.EventManager_OnLevel_Moves_Added;
         }
 
         private void EventManager_OnLevel_Moves_Added()
@@ -36,7 +36,7 @@ namespace Hexagon
         {
             // Warning plays exactly at 11 seconds or 4 moves left, so it sounds once as the value
             // passes that mark.
-            if ((BaseLevel.NumMovesType.Time == this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numSeconds == 11) || (0 == (int)this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numMoves == 4))
+            if ((BaseLevel.NumMovesType.Time == this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numSeconds == 11) || (BaseLevel.NumMovesType.Moves == this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numMoves == 4))
             {
                 
                 base.GetComponentInChildren<ParticleSystem>().Play();
@@ -49,7 +49,7 @@ namespace Hexagon
 
         private void SetAmount()
         {
-            if ((int)this.levelManager.currentLevel.movesType == 0)
+            if (this.levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
             {
                 this.Amount.text = this.levelManager.currentLevel.numMoves.ToString();
             }
@@ -71,7 +71,7 @@ namespace Hexagon
             this.StopCoroutine("UpdateTime");
             // The move handler is attached per moves level, so it is removed here to avoid double
             // counting in the next level.
-            this.eventManager.OnTile_MoveUsed -= new EventManager.TileEvent(this.EventManager_OnTile_MoveUsed);
+            this.eventManager.OnTile_MoveUsed -= this.EventManager_OnTile_MoveUsed;
         }
 
         private void EventManager_OnLevel_Stop_Creating_Level()
@@ -79,9 +79,9 @@ namespace Hexagon
             base.gameObject.SetActive(true);
             this.UpdatePosition();
 
-            if ((int)this.levelManager.currentLevel.movesType == 0)
+            if (this.levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
             {
-                this.eventManager.OnTile_MoveUsed += new EventManager.TileEvent(this.EventManager_OnTile_MoveUsed);
+                this.eventManager.OnTile_MoveUsed += this.EventManager_OnTile_MoveUsed;
             }
             else if (BaseLevel.NumMovesType.Time == this.levelManager.currentLevel.movesType)
             {
@@ -113,7 +113,7 @@ namespace Hexagon
         {
             if (this.levelManager.currentLevel != null)
             {
-                if ((int)this.levelManager.currentLevel.movesType == 0)
+                if (this.levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
                 {
                     this.Clock.SetActive(false);
                     this.Hand.SetActive(true);

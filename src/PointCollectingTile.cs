@@ -106,9 +106,9 @@ namespace Hexagon
         // Counting happens when a point ends collecting, not when it begins.
         eventManager.OnPoint_End_Collecting += EventManager_OnPoint_Collected;
 
-        eventManager.OnTile_StartRotate += new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-        eventManager.OnTile_StopRotate += new EventManager.TileEvent (EventManager_OnTile_StopRotate);
-        eventManager.OnTile_MoveUsed += new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+        eventManager.OnTile_StartRotate += EventManager_OnTile_StartRotate;
+        eventManager.OnTile_StopRotate += EventManager_OnTile_StopRotate;
+        eventManager.OnTile_MoveUsed += EventManager_OnTile_MoveUsed;
       }
     }
 
@@ -122,9 +122,9 @@ namespace Hexagon
 
       eManager.OnPoint_End_Collecting -= EventManager_OnPoint_Collected;
 
-      eManager.OnTile_StartRotate -= new EventManager.TileEvent (EventManager_OnTile_StartRotate);
-      eManager.OnTile_StopRotate -= new EventManager.TileEvent (EventManager_OnTile_StopRotate);
-      eManager.OnTile_MoveUsed -= new EventManager.TileEvent (EventManager_OnTile_MoveUsed);
+      eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
+      eManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
+      eManager.OnTile_MoveUsed -= EventManager_OnTile_MoveUsed;
 
       base.RemoveEvents (eManager);
     }

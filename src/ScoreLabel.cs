@@ -19,10 +19,10 @@ namespace Hexagon
 		{
 			base.Start();
 			base.gameObject.SetActive(false);
-			this.eventManager.OnLevel_Stop_Creating_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Stop_Creating_Level);
-			this.eventManager.OnLevel_Start_Destroying_Level += new EventManager.LevelEvent(this.EventManager_OnLevel_Start_Destroying_Level);
-			this.eventManager.OnScore_Added += new EventManager.ScoreEvent(this.EventManager_OnScore_Added);
-			this.eventManager.OnLevel_Ended += new EventManager.LevelEvent(this.EventManager_OnLevel_Ended);
+			this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
+			this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
+			this.eventManager.OnScore_Added += this.EventManager_OnScore_Added;
+			this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
 		}
 
 		private void EventManager_OnScore_Added(int score)
