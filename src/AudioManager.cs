@@ -86,7 +86,7 @@ namespace Hexagon
         {
             if (AmbientSource == null)
             {
-                AmbientSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+                AmbientSource = gameObject.AddComponent<AudioSource>();
             }
 
             // The clip stays assigned after StopAudio, so asking again for the same clip also
@@ -117,7 +117,7 @@ namespace Hexagon
         IEnumerator PlaySFXRoutine(AudioClip clip, float delay)
         {
             // One source per effect lets effects overlap; this local hides the SFXSource field.
-            AudioSource SFXSource = gameObject.AddComponent<AudioSource>() as AudioSource;
+            AudioSource SFXSource = gameObject.AddComponent<AudioSource>();
 
             var AS = gameObject.GetComponents<AudioSource>();
 

@@ -76,7 +76,7 @@ namespace Hexagon
         {
             base.gameObject.SetActive(true);
             // Assumes currentLevelConfig and its chapter are set once creation has finished.
-            this._guidechapter = (GameObject)Instantiate(this.levelManager.currentLevelConfig.GetChapter().Guide);
+            this._guidechapter = Instantiate(this.levelManager.currentLevelConfig.GetChapter().Guide);
             this._guidechapter.transform.parent = base.gameObject.transform;
             this._guidechapter.transform.localPosition = Vector3.zero;
             this._guidechapter.transform.localScale = Vector3.one;

@@ -30,7 +30,7 @@ namespace Hexagon {
                     float fDistance = (max.transform.position.x - min.transform.position.x);
                     // Places the handle counted back from max: value 0.25 with min 2 and max 6
                     // puts it at 6 - 4*0.75 = 3.
-                    drag.transform.position = new Vector3((max.transform.position.x - ((fDistance / 1) * (1 - value))), drag.transform.position.y, drag.transform.position.z);
+                    drag.transform.position = new Vector3((max.transform.position.x - (fDistance * (1 - value))), drag.transform.position.y, drag.transform.position.z);
                 }
                 else {
                     Debug.LogError("Cannot set a value greater than 1 or smaller than 0");

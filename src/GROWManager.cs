@@ -57,7 +57,7 @@ namespace Hexagon
             {
                 _loader.SetActive(true);
                 LeanTween.color(_overlay, new Color(0f, 0f, 0f, 0.5f), 0.1f)
-                    .setOnComplete((() =>
+                    .setOnComplete(() =>
                     {
                         if (_overlay)
                         {
@@ -67,7 +67,7 @@ namespace Hexagon
                                 _overlay.AddComponent<BoxCollider2D>();
                             }
                         }
-                    }));
+                    });
             }
         }
 
@@ -77,7 +77,7 @@ namespace Hexagon
             {
                 _loader.SetActive(false);
                 LeanTween.color(_overlay, new Color(0f, 0f, 0f, 0f), 0.1f)
-                    .setOnComplete((() =>
+                    .setOnComplete(() =>
                     {
                         if (_overlay)
                         {
@@ -87,7 +87,7 @@ namespace Hexagon
                                 Destroy(boxCollider2D);
                             }
                         }
-                    }));
+                    });
             }
         }
 
@@ -188,7 +188,7 @@ namespace Hexagon
             Debug.Log("marketpurchase " + pvi.ItemId);
             // Only items paid through the market carry a price; items bought with virtual currency
             // are not reported as transactions.
-            var iap = (pvi.PurchaseType as PurchaseWithMarket);
+            var iap = pvi.PurchaseType as PurchaseWithMarket;
             if (iap != null)
             {
                 var item = iap.MarketItem;
@@ -235,7 +235,7 @@ namespace Hexagon
 				item.ItemId == "50_coin_pack" ||
 				item.ItemId == "100_coin_pack")
 			{
-				GameObject obj = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Screens/ShopSucces"));
+				GameObject obj = Instantiate(Resources.Load<GameObject>("Prefabs/Screens/ShopSucces"));
 				obj.GetComponent<ShopSuccessScreen>().Init(item);
 
                 audioManager.PlaySFX(audioManager.GemsBought, 0f);

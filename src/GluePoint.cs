@@ -323,7 +323,7 @@ namespace Hexagon
             }
 
             // The chosen piece is copied so the level's own instance is left unchanged.
-            BasePoint nextPoint = (BasePoint)UnityEngine.Object.Instantiate(point);
+            BasePoint nextPoint = UnityEngine.Object.Instantiate(point);
             // Disabling random category keeps the copy in this piece's category, so the colour
             // stays the same.
             nextPoint.RandomCategory = false;

@@ -605,7 +605,7 @@ namespace Hexagon {
                 _tilePrefab = Resources.Load<GameObject>("Prefabs/Tiles/Base");
             }
 
-            GameObject tile = (GameObject)Instantiate(_tilePrefab);
+            GameObject tile = Instantiate(_tilePrefab);
             tile.SetActive(true);
 
             // Calculated the world position on the grid
@@ -633,7 +633,7 @@ namespace Hexagon {
                 _pointPrefab = Resources.Load<GameObject>("Prefabs/Points/Base");
             }
 
-            GameObject point = (GameObject)Instantiate(_pointPrefab);
+            GameObject point = Instantiate(_pointPrefab);
             point.SetActive(true);
 
             // Calculated the world position on the grid
@@ -656,7 +656,7 @@ namespace Hexagon {
                 switch (data.StaticPointType)
                 {
                     case StaticPoint.Type.Default:
-                        staticPoint = (GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/StaticPoints/Base"));
+                        staticPoint = Instantiate(Resources.Load<GameObject>("Prefabs/StaticPoints/Base"));
                         staticPoint.SetActive(true);
                         StaticPoint staticPointComponent = staticPoint.GetComponent<StaticPoint>();
                         staticPointComponent.SetType(data.StaticPointType);

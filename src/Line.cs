@@ -219,9 +219,9 @@ namespace Hexagon {
                 //The length between the midle of the connection and the starting ing point of the line (depends on wheter or not the line is collectable)
                 float length = (this.levelManager.grid.radius * 0.25f) / Vector3.Distance(c.point1.transform.position, c.point2.transform.position);
 
-                Vector3 center = (Vector3)Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, 0.5f);
-                Vector3 newPoint1 = (Vector3)Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, length);
-                Vector3 newPoint2 = (Vector3)Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, 1f - length);
+                Vector3 center = Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, 0.5f);
+                Vector3 newPoint1 = Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, length);
+                Vector3 newPoint2 = Vector2.Lerp(c.point1.transform.position, c.point2.transform.position, 1f - length);
 
                 // Each connection adds two segments that meet in the centre. The first has width 0
                 // at its start, the second uses the centre width, and smoothWidth blends them into
@@ -245,7 +245,7 @@ namespace Hexagon {
             });
 
             //Endpoint of the line
-            Vector3 endpoint = (Vector3)this._line.points2[this._line.points2.Count - 1];
+            Vector3 endpoint = this._line.points2[this._line.points2.Count - 1];
             // A zero-length end segment closes the taper at width 0, which keeps widths and
             // colours one per segment.
             this._line.points2.Add(new Vector2(endpoint.x, endpoint.y));
