@@ -20,8 +20,7 @@ namespace Hexagon {
                 float currentPos = (drag.transform.position.x - min.transform.position.x);
 
                 // Example: min at x=2, max at x=6, drag at x=3 gives (3-2)/(6-2) = 0.25.
-                float currenVal = (currentPos / fDistance);
-                return currenVal;
+                return currentPos / fDistance;
             }
             set {
                 // Values outside 0..1 are rejected with an error and leave the handle where it

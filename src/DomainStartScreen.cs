@@ -174,9 +174,7 @@ namespace Hexagon
             screenManager.ToggleDomainScreen(false);
             MonoSingleton<GROWManager>.Instance.HideLoader();
             eventManager.OnShop_Closed += EventManager_OnShop_Closed;
-            var header = FindObjectOfType<Header>();
-
-            header.GotoShop();
+            FindObjectOfType<Header>().GotoShop();
         }
 
         void EventManager_OnShop_Closed()

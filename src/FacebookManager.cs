@@ -427,7 +427,7 @@ namespace Hexagon
 										DescriptionText = string.Empty;
 										// The share is a link post. Level, score and chapter go
 										// into the query string just as passed, with no escaping.
-										FB.API ("/me/feed", HttpMethod.POST, ShareFacebookLevelCallback, new Dictionary<string, string>() { { "link", "http://www.puzzle-share.example/app?level=" + (lvl) + "&score=" + (score) + "&levelinchapter=" + (chptr) + string.Empty }
+										FB.API ("/me/feed", HttpMethod.POST, ShareFacebookLevelCallback, new Dictionary<string, string>() { { "link", "http://www.puzzle-share.example/app?level=" + lvl + "&score=" + score + "&levelinchapter=" + chptr }
 										});
 										// The loader is created after the request starts. The
 										// callback destroys whichever loader the field holds last.
@@ -467,7 +467,7 @@ namespace Hexagon
 										});
 								} else {
 										DescriptionText = string.Empty;
-										FB.API ("/me/feed", HttpMethod.POST, ShareFacebookChapterCallback, new Dictionary<string, string>() { { "message", "I've unlocked " + domaintitle + " chapter!" }, { "link", "http://www.puzzle-share.example/app?chapter=" + (chapter) + string.Empty }
+										FB.API ("/me/feed", HttpMethod.POST, ShareFacebookChapterCallback, new Dictionary<string, string>() { { "message", "I've unlocked " + domaintitle + " chapter!" }, { "link", "http://www.puzzle-share.example/app?chapter=" + chapter }
 										});
 										_FBLoader = Instantiate (Resources.Load ("Prefabs/UI/FBLoader")) as GameObject;
 								}

@@ -90,9 +90,9 @@ namespace Hexagon
 		{
 			// Chapter and level numbers are taken from asset names by dropping the word and
 			// leading zeros, e.g. "Chapter02" gives "2" and "Level010" gives "10".
-			string _currentChapter = levelManager.currentLevelConfig.GetChapter().Name.Replace("Chapter", string.Empty).TrimStart(new char[]{'0'});
+			string currentChapter = levelManager.currentLevelConfig.GetChapter().Name.Replace("Chapter", string.Empty).TrimStart(new char[]{'0'});
 			
-			MonoSingleton<FacebookManager>.Instance.ShareCompletedLevel(levelManager.currentLevelConfig.Name.Replace("Level", string.Empty).TrimStart(new char[]{'0'}), levelManager.currentLevel.currentScore, _currentChapter);
+			MonoSingleton<FacebookManager>.Instance.ShareCompletedLevel(levelManager.currentLevelConfig.Name.Replace("Level", string.Empty).TrimStart(new char[]{'0'}), levelManager.currentLevel.currentScore, currentChapter);
 		}
 		
 		public override void OnEnable()
@@ -311,8 +311,7 @@ namespace Hexagon
 				Line.transform.GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("D91E48");
 				Frame.transform.GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("E5DAB7");
 				
-				var retryButtonShadow = RetryButton.transform.FindChild("Shadow").GetComponent<SpriteRenderer>();
-				retryButtonShadow.color = ColorUtil.HexToColor("CEBB96");
+				RetryButton.transform.FindChild("Shadow").GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("CEBB96");
 				
 				RetryButton.gameObject.SetActive(true);
 				// The same retry button is placed to the side on success and centred lower on
@@ -360,11 +359,9 @@ namespace Hexagon
 				FailedLabel.gameObject.SetActive(true);
 				FailedLabel.text = "TRIAL " + levelManager.loadedLevel.name.Replace("Level", string.Empty).TrimStart(new char[] { '0' }) + " FAILED";
 				
-				LifeManager _lifeManager = LifeManager.Instance;
-				
 				// With lives left the player can retry; with none, only the ask-for-lives button
 				// is shown, which closes the screen.
-				if (_lifeManager.currentLives > 0)
+				if (LifeManager.Instance.currentLives > 0)
 				{
 					AskForLivesButton.gameObject.SetActive(false);
 					
@@ -390,8 +387,7 @@ namespace Hexagon
 				Line.transform.GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("332137");
 				Frame.transform.GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("7F3C56");
 				
-				var retryButtonShadow = RetryButton.transform.FindChild("Shadow").GetComponent<SpriteRenderer>();
-				retryButtonShadow.color = ColorUtil.HexToColor("612E42");
+				RetryButton.transform.FindChild("Shadow").GetComponent<SpriteRenderer>().color = ColorUtil.HexToColor("612E42");
 				
 				LifeLost.gameObject.SetActive(true);
 				

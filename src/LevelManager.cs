@@ -63,7 +63,7 @@ namespace Hexagon {
             {
                 // True from CreateLevel until DestroyCurrentLevel clears the level; it says
                 // nothing about whether building or play has started.
-                return (_currentLevel == null ? false : true);
+                return _currentLevel != null;
             }
         }
         public bool isDestroyingLevel
@@ -190,8 +190,7 @@ namespace Hexagon {
                 _currentLevel = Instantiate(level);
                 _currentLevel.name = level.name;
                 eventManager.InvokeLevelEvent(LevelEventType.Start_Creating_Level);
-                Main main = MonoSingleton<Main>.Instance;
-                main.SetGradient(ColorUtil.HexToColor("000000"), _currentLevelConfig.GetChapter().ChapterGradientColor);
+                MonoSingleton<Main>.Instance.SetGradient(ColorUtil.HexToColor("000000"), _currentLevelConfig.GetChapter().ChapterGradientColor);
                 UpdateGrid(_currentLevel);
                 StartCoroutine(BuildLevel());
             }
@@ -359,8 +358,7 @@ namespace Hexagon {
 
             if (_levelEndStatus.Completed)
             {
-                ScoreManager scoreMan = MonoSingleton<ScoreManager>.Instance;
-                scoreMan.ShowMessage("Level completed");
+                MonoSingleton<ScoreManager>.Instance.ShowMessage("Level completed");
                 // Touch input is disabled while the message shows so no moves are made between
                 // ending and EndLevel.
                 EasyTouch.SetEnabled(false);
@@ -377,8 +375,7 @@ namespace Hexagon {
                     if (_levelEndStatus.EndReason == LevelEndStatus.LevelEndReason.Bomb_Exploded)
                     {
                         audioManager.PlaySFX(audioManager.BurningFire, 0);
-                        ScoreManager scoreMan = MonoSingleton<ScoreManager>.Instance;
-                        scoreMan.ShowMessage("You're lost in darkness");
+                        MonoSingleton<ScoreManager>.Instance.ShowMessage("You're lost in darkness");
                         EasyTouch.SetEnabled(false);
                         yield return new WaitForSeconds(2.5f);
                         EasyTouch.SetEnabled(true);
@@ -386,8 +383,7 @@ namespace Hexagon {
                     }
                     else
                     {
-                        ScoreManager scoreMan = MonoSingleton<ScoreManager>.Instance;
-                        scoreMan.ShowMessage("No more moves");
+                        MonoSingleton<ScoreManager>.Instance.ShowMessage("No more moves");
                         EasyTouch.SetEnabled(false);
                         yield return new WaitForSeconds(2.5f);
                         EasyTouch.SetEnabled(true);
@@ -409,8 +405,7 @@ namespace Hexagon {
                     if (_levelEndStatus.EndReason == LevelEndStatus.LevelEndReason.Bomb_Exploded)
                     {
                         audioManager.PlaySFX(audioManager.BurningFire, 0);
-                        ScoreManager scoreMan = MonoSingleton<ScoreManager>.Instance;
-                        scoreMan.ShowMessage("You're lost in darkness");
+                        MonoSingleton<ScoreManager>.Instance.ShowMessage("You're lost in darkness");
                         EasyTouch.SetEnabled(false);
                         yield return new WaitForSeconds(2.5f);
                         EasyTouch.SetEnabled(true);
@@ -418,8 +413,7 @@ namespace Hexagon {
                     }
                     else
                     {
-                        ScoreManager scoreMan = MonoSingleton<ScoreManager>.Instance;
-                        scoreMan.ShowMessage("Time's up");
+                        MonoSingleton<ScoreManager>.Instance.ShowMessage("Time's up");
                         EasyTouch.SetEnabled(false);
                         yield return new WaitForSeconds(2.5f);
                         EasyTouch.SetEnabled(true);

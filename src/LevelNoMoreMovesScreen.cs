@@ -63,8 +63,7 @@ namespace Hexagon
             // Subscribed only for this one trip to the shop; the handler removes itself so the
             // screen reopens once per visit.
             eventManager.OnShop_Closed += EventManager_OnShop_Closed;
-            var header = FindObjectOfType<Header>();
-            header.GotoShop();
+            FindObjectOfType<Header>().GotoShop();
         }
 
         private void EventManager_OnShop_Closed()

@@ -143,13 +143,11 @@ namespace Hexagon {
 
 				this._line.points2.Clear();
 				this._chapters.ChapterList.ForEach(delegate (ChapterConfig chapter) {
-					Vector3 pos = chapter.levelSelectPosition;
 					// Point order is chapter, then its levels, then the next chapter, so the line
 					// follows the play order.
-					this._line.points2.Add(transform.InverseTransformPoint(pos));
+					this._line.points2.Add(transform.InverseTransformPoint(chapter.levelSelectPosition));
 					chapter.LevelList.ForEach(delegate (LevelConfig lvl) {
-						Vector3 lvlPos = lvl.levelSelectPosition;
-						this._line.points2.Add(transform.InverseTransformPoint(lvlPos));
+						this._line.points2.Add(transform.InverseTransformPoint(lvl.levelSelectPosition));
 					});
 				});
 

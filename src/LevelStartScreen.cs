@@ -152,8 +152,7 @@ namespace Hexagon
                     TimeSpan t = new TimeSpan(0, 0, levelManager.currentLevel.numSeconds);
                     // Minutes are not capped at 59: 125 seconds shows as "2:05" and 3700 seconds
                     // as "61:40".
-                    string timeString = string.Format("{0}:{01:00}", (int)t.TotalMinutes, t.Seconds);
-                    MovesTime.text = timeString;
+                    MovesTime.text = string.Format("{0}:{01:00}", (int)t.TotalMinutes, t.Seconds);
                     
                     TimeIcon.SetActive(true);
                     MovesIcon.SetActive(false);

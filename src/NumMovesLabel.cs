@@ -57,8 +57,7 @@ namespace Hexagon
             {
                 TimeSpan time = new TimeSpan(0, 0, this.levelManager.currentLevel.numSeconds);
                 // Shows minutes and zero-padded seconds, e.g. 75 seconds gives "1:15".
-                string amount = string.Format("{0}:{01:00}", (int)time.TotalMinutes, time.Seconds);
-                this.Amount.text = amount;
+                this.Amount.text = string.Format("{0}:{01:00}", (int)time.TotalMinutes, time.Seconds);
             }
         }
 

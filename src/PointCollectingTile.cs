@@ -159,16 +159,12 @@ namespace Hexagon
         {
           // Stand the logic for the visual scales of the fill and ghost circle for the collected amount of points
           float fillScaleAmount = 1f - Mathf.Min((float)_collectedPoints.Count / NumPointsToCollect, 1f) * 0.5f;
-          Vector3 tmpFillScale = _initCollectScale * fillScaleAmount;
-
-          LeanTween.scale (_fill, tmpFillScale, 0.5f);
+          LeanTween.scale (_fill, _initCollectScale * fillScaleAmount, 0.5f);
 
           // Ghost grows from 1.0 to 1.5 of its base scale; with 10 needed and 4 collected it is 1
           // + 0.4*0.5 = 1.2.
           float ghostScaleAmount = 1f + ((float)Mathf.Min(_collectedPoints.Count, NumPointsToCollect) / NumPointsToCollect) * 0.5f;
-          Vector3 tmpGhostScale = _initGhostScale * ghostScaleAmount;
-
-          LeanTween.scale (_ghost, tmpGhostScale, 0.5f);
+          LeanTween.scale (_ghost, _initGhostScale * ghostScaleAmount, 0.5f);
 
           // Shows how many points are still needed; this branch only runs while fewer than
           // NumPointsToCollect are collected, so the value stays above zero.
