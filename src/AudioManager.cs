@@ -116,36 +116,36 @@ namespace Hexagon
 
         IEnumerator PlaySFXRoutine(AudioClip clip, float delay)
         {
-            // One source per effect lets effects overlap; this local hides the SFXSource field.
-            AudioSource SFXSource = gameObject.AddComponent<AudioSource>();
+            // One source per effect lets effects overlap.
+            AudioSource source = gameObject.AddComponent<AudioSource>();
 
-            var AS = gameObject.GetComponents<AudioSource>();
+            var sources = gameObject.GetComponents<AudioSource>();
 
             // Runs before the new source gets its clip, so the new source is never the one stopped
             // here.
-            for(int i = 0; i < AS.Length; i++)
+            for(int i = 0; i < sources.Length; i++)
             {
-                if(AS[i].clip == FreeSpirit)
+                if(sources[i].clip == FreeSpirit)
                 {
-                    AS[i].Stop();
+                    sources[i].Stop();
                 }
             }
 
-            SFXSource.playOnAwake = false;
-            SFXSource.outputAudioMixerGroup = SFXMixer;
-            SFXSource.clip = clip;
-            SFXSource.loop = false;
+            source.playOnAwake = false;
+            source.outputAudioMixerGroup = SFXMixer;
+            source.clip = clip;
+            source.loop = false;
             
-            if (delay > 0f) SFXSource.PlayDelayed(delay);
-            else SFXSource.Play();
+            if (delay > 0f) source.PlayDelayed(delay);
+            else source.Play();
 
             // Polled once per frame; the source is removed only after playback ends.
-            while(SFXSource.isPlaying)
+            while(source.isPlaying)
             {
                 yield return null;
             }
 
-            Destroy(SFXSource);
+            Destroy(source);
             
         }
 

@@ -242,14 +242,14 @@ namespace Hexagon{
 		#region Create
 		public Point.Category GetRandomCategory(){
 			// Keeps only the enum values whose flag bits are all set in allowedCategories.
-			Point.Category[] pckt = Enum.GetValues(typeof(Point.Category))
+			Point.Category[] categories = Enum.GetValues(typeof(Point.Category))
 				.Cast<Point.Category>()
 				.Where (c => (allowedCategories & c) == c)
 				.ToArray ();
-			Point.Category category = pckt[UnityEngine.Random.Range(0,pckt.Length)];
+			Point.Category category = categories[UnityEngine.Random.Range(0,categories.Length)];
 			// Rerolls to avoid the same category twice in a row, unless only one is allowed.
-			while (pckt.Length > 1 && category == _prevRandomCategory) {
-				category = pckt [UnityEngine.Random.Range(0,pckt.Length)];
+			while (categories.Length > 1 && category == _prevRandomCategory) {
+				category = categories [UnityEngine.Random.Range(0,categories.Length)];
 			}
 			_prevRandomCategory = category;
 			return category;

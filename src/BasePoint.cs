@@ -320,20 +320,20 @@ namespace Hexagon
         /// </summary>
         public Point.Type GetTypeConnectionMask()
         {
-            Point.Type catMask = (Point.Type)0;
+            Point.Type typeMask = (Point.Type)0;
             switch (Type)
             {
                 case Point.Type.Special1:
                 case Point.Type.Special2:
                 case Point.Type.Special3:
-                    catMask = Type;
+                    typeMask = Type;
                     break;
                 default:
-                    catMask = (Point.Type)0;
+                    typeMask = (Point.Type)0;
                     break;
             }
 
-            return catMask;
+            return typeMask;
         }
     }
 }

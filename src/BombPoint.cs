@@ -330,22 +330,22 @@ namespace Hexagon
             // bomb; a point being removed does not count down, so it does not speak.
             if (_currentAmount == 3 && point.tag != "RemovingPoint")
             {
-                ChapterGuide _guidechapter = FindObjectOfType<ChapterGuide>();
+                ChapterGuide chapterGuide = FindObjectOfType<ChapterGuide>();
 
-                _guidechapter.GetComponentInChildren<Guide>().Speak("Watch out for the candle, starchild!",
+                chapterGuide.GetComponentInChildren<Guide>().Speak("Watch out for the candle, starchild!",
                     new Vector3(0.4f, 0.4f, 0.4f), 0f);
 
                 // Sorting layers and sorting orders
-                _guidechapter.GetComponentInChildren<Guide>().SpeechBalloon.GetComponent<SpriteRenderer>().sortingLayerName = "Guides";
-                _guidechapter.GetComponentInChildren<Guide>().SpeechBalloon.transform.Find("Text").GetComponent<MeshRenderer>().sortingLayerName = "Guides";
+                chapterGuide.GetComponentInChildren<Guide>().SpeechBalloon.GetComponent<SpriteRenderer>().sortingLayerName = "Guides";
+                chapterGuide.GetComponentInChildren<Guide>().SpeechBalloon.transform.Find("Text").GetComponent<MeshRenderer>().sortingLayerName = "Guides";
 
                 // A zero-length move with a 3 second delay is used as a timer so the balloon
                 // closes after 3 seconds.
-                LeanTween.move(_guidechapter.gameObject, _guidechapter.transform.position, 0) // Hack to close balloon 
+                LeanTween.move(chapterGuide.gameObject, chapterGuide.transform.position, 0) // Hack to close balloon 
                 .setDelay(3f)
                 .setOnComplete(() =>
                 {
-                    _guidechapter.GetComponentInChildren<Guide>().CloseBalloon();
+                    chapterGuide.GetComponentInChildren<Guide>().CloseBalloon();
 
                 });
             }

@@ -55,8 +55,8 @@ namespace Hexagon
 				// The guide starts above the visible top edge and slides to 6 above the tile when
 				// the level starts playing.
 				this._guide = GameObject.Instantiate<GameObject>(levelManager.currentLevelConfig.GetChapter().ChapterGuide);
-				Vector3 guidePos = Camera.main.ViewportToWorldPoint (new Vector3(0f, 1f));
-				this._guide.transform.position = new Vector3 (tile.transform.position.x, guidePos.y + 4f, -5f);
+				Vector3 topOfScreen = Camera.main.ViewportToWorldPoint (new Vector3(0f, 1f));
+				this._guide.transform.position = new Vector3 (tile.transform.position.x, topOfScreen.y + 4f, -5f);
 
 				this._guide.GetComponent<Guide>().SpeakLeft("Place your finger on the card in the center of the hexagon.", Vector3.one);
 

@@ -316,14 +316,14 @@ namespace Hexagon
         /// </summary>
         public override BasePointAnimation Collect()
         {
-            BasePoint point = levelManager.currentLevel.GetRandomPoint();
-            while (point.GetType() != typeof(DefaultPoint))
+            BasePoint randomPoint = levelManager.currentLevel.GetRandomPoint();
+            while (randomPoint.GetType() != typeof(DefaultPoint))
             {
-                point = levelManager.currentLevel.GetRandomPoint();
+                randomPoint = levelManager.currentLevel.GetRandomPoint();
             }
 
             // The chosen piece is copied so the level's own instance is left unchanged.
-            BasePoint nextPoint = UnityEngine.Object.Instantiate(point);
+            BasePoint nextPoint = UnityEngine.Object.Instantiate(randomPoint);
             // Disabling random category keeps the copy in this piece's category, so the colour
             // stays the same.
             nextPoint.RandomCategory = false;

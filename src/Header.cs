@@ -93,12 +93,12 @@ namespace Hexagon
 			}
 			else
 			{
-				Vector3 topCenter2 = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, Camera.main.transform.position.z * -1f - 25f));
-				Vector3 topLeft2 = Camera.main.ViewportToWorldPoint(new Vector3(0f, 1f, Camera.main.transform.position.z * -1f - 26f));
-				Vector3 topRight2 = Camera.main.ViewportToWorldPoint(new Vector3(1f, 1f, Camera.main.transform.position.z * -1f - 26f));
-				this.transform.position = topCenter2;
-				this.LeftEnd.transform.position = topLeft2;
-				this.RightEnd.transform.position = topRight2;
+				Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, Camera.main.transform.position.z * -1f - 25f));
+				Vector3 topLeft = Camera.main.ViewportToWorldPoint(new Vector3(0f, 1f, Camera.main.transform.position.z * -1f - 26f));
+				Vector3 topRight = Camera.main.ViewportToWorldPoint(new Vector3(1f, 1f, Camera.main.transform.position.z * -1f - 26f));
+				this.transform.position = topCenter;
+				this.LeftEnd.transform.position = topLeft;
+				this.RightEnd.transform.position = topRight;
 			}
 		}
 
@@ -144,7 +144,6 @@ namespace Hexagon
 			// Subscribed after CreateLevel is called; this handler removes itself when it runs, so
 			// it fires once per retry.
 			this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
-			yield break;
 		}
 
 		public void BackToLevelSelect()
@@ -196,7 +195,6 @@ namespace Hexagon
 					this.OnPromptedForRating();
 				}
 			});
-			yield break;
 		}
 
 		public void ShowIntro()

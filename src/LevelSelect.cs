@@ -273,7 +273,7 @@ namespace Hexagon {
 
 		public void GuideSpeechBalloon(string text) {
 			// Scale reset to zero so the balloon grows in again on each call.
-			_guide.GetComponent<Guide>().SpeechBalloonLeft.transform.localScale = Vector3.zero; ;
+			_guide.GetComponent<Guide>().SpeechBalloonLeft.transform.localScale = Vector3.zero;
 			_guide.GetComponent<Guide>().SpeakLeft(text, Vector3.one);
 		}
 
@@ -374,21 +374,21 @@ namespace Hexagon {
 			{
 				Debug.Log(result.RawResult);
 
-				Dictionary<string, object> dict0 = new Dictionary<string, object>();
+				Dictionary<string, object> response = new Dictionary<string, object>();
 
-				List<object> dict1 = new List<object>();
+				List<object> requests = new List<object>();
 				
 				if (!string.IsNullOrEmpty(result.RawResult))
 				{
 					Rids.Clear();
 					Fids.Clear();
-					dict0 = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
+					response = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
 
-					dict1 = dict0["data"] as List<object>;
+					requests = response["data"] as List<object>;
 
-					if (dict1 != null && dict1.Count > 0)
+					if (requests != null && requests.Count > 0)
 					{
-						foreach (object data in dict1)
+						foreach (object data in requests)
 						{
 							requestItem = data as Dictionary<string, object>;
 
@@ -435,16 +435,16 @@ namespace Hexagon {
 								{
 									// The count includes every request in the batch, so three
 									// requests read "name and 2 other friend(s)".
-									if(dict1.Count > 1) {
-										MonoSingleton<ScreenManager>.Instance.ShowSendLivesScreen(from_name + " and " + (dict1.Count - 1).ToString() + " other friend(s) are lost! Help these wanderers by sending a life.", Fids, Rids);
+									if(requests.Count > 1) {
+										MonoSingleton<ScreenManager>.Instance.ShowSendLivesScreen(from_name + " and " + (requests.Count - 1).ToString() + " other friend(s) are lost! Help these wanderers by sending a life.", Fids, Rids);
 									} else {
 										MonoSingleton<ScreenManager>.Instance.ShowSendLivesScreen(from_name + " is lost! Help this wanderer by sending a life.", Fids, Rids);
 									}
 								}
 								else
 								{
-									if(dict1.Count > 1) {
-										MonoSingleton<ScreenManager>.Instance.ShowMessage("A little help from friends!", from_name + " and " + (dict1.Count - 1).ToString() + " other friend(s) are offering help by sending an exta life!"	 , "Prefabs/UI/GetExtraLife");
+									if(requests.Count > 1) {
+										MonoSingleton<ScreenManager>.Instance.ShowMessage("A little help from friends!", from_name + " and " + (requests.Count - 1).ToString() + " other friend(s) are offering help by sending an exta life!"	 , "Prefabs/UI/GetExtraLife");
 									} else {
 										MonoSingleton<ScreenManager>.Instance.ShowMessage("A little help from a friend!", from_name + " is offering help by sending an exta life!", "Prefabs/UI/GetExtraLife");
 									}

@@ -72,9 +72,9 @@ namespace Hexagon
         {
             // The guide settles at tile y + 6 after a 0.5 s delay. The hand appears 0.3 s later
             // than the guide starts moving.
-            float topOfScreen = tile.transform.position.y + 6f;
+            float y = tile.transform.position.y + 6f;
 
-            LeanTween.moveY(_guide, topOfScreen, 1.0f).setDelay(0.5f).setEase(LeanTweenType.easeOutBack);
+            LeanTween.moveY(_guide, y, 1.0f).setDelay(0.5f).setEase(LeanTweenType.easeOutBack);
             LeanTween.scale(_tutorialHand, Vector3.one, 1.0f).setDelay(0.8f).setEase(LeanTweenType.easeInOutBack);
         }
 
@@ -101,9 +101,9 @@ namespace Hexagon
             {
                 // While dragging, the guide rises to tile y + 8.5, which is 2.5 above its resting
                 // height.
-                float topOfScreen = this.tile.transform.position.y + 8.5f;
+                float y = this.tile.transform.position.y + 8.5f;
 
-                LeanTween.moveY(_guide, topOfScreen, 0.5f).setDelay(0f).setEase(LeanTweenType.easeOutCubic);
+                LeanTween.moveY(_guide, y, 0.5f).setDelay(0f).setEase(LeanTweenType.easeOutCubic);
                 // This prompt is shown only until the first move has been counted.
                 if (_amountRotates == 0)
                 {

@@ -116,24 +116,24 @@ namespace Hexagon
         /// </summary>
         public override void MarkForCollection()
         {
-            Point[] points = GameObject.FindObjectsOfType<Point>();
-            for (int i = 0; i < points.Length; i++)
+            Point[] boardPoints = GameObject.FindObjectsOfType<Point>();
+            for (int i = 0; i < boardPoints.Length; i++)
             {
                 // Pieces already marked are skipped, so none are added to the list or marked
                 // twice.
-                if (!points[i].markedForCollection)
+                if (!boardPoints[i].markedForCollection)
                 {
-                    if (points[i].pointData.Category == this.point.pointData.Category)
+                    if (boardPoints[i].pointData.Category == this.point.pointData.Category)
                     {
                         // Pieces already on this piece's line are left out, since the line
                         // collects them itself; with no line every matching piece is included.
-                        if (this.point.line != null && ! this.point.line.points.Contains(points[i]) || this.point.line == null)
+                        if (this.point.line != null && ! this.point.line.points.Contains(boardPoints[i]) || this.point.line == null)
                         {
-                            _points.Add(points[i].gameObject);
+                            _points.Add(boardPoints[i].gameObject);
                             // A 0.55 second collection delay lets the clearing follow this piece's
                             // own collection animation.
-                            points[i].pointData.SetCollectDelay(0.55f);
-                            points[i].MarkForCollection(1.0f, 0);
+                            boardPoints[i].pointData.SetCollectDelay(0.55f);
+                            boardPoints[i].MarkForCollection(1.0f, 0);
                         }
                     }
                 }

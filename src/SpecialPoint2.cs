@@ -184,16 +184,16 @@ namespace Hexagon
             for (int i = 0; i < 3; i++)
             {
                 float degree = i * 60;
-                Vector3 direction = Quaternion.Euler(0, 0, degree) * Vector3.up;
-                Vector3 direction2 = Quaternion.Euler(0, 0, degree) * Vector3.down;
+                Vector3 up = Quaternion.Euler(0, 0, degree) * Vector3.up;
+                Vector3 down = Quaternion.Euler(0, 0, degree) * Vector3.down;
 
                 // 500 units is assumed to reach past the board edge; only colliders on the
                 // "Points" layer are hit.
-                RaycastHit2D[] points = Physics2D.RaycastAll(vertex, direction, 500.0f, LayerMask.GetMask("Points"));
-                SetMarkForCollection(points);
+                RaycastHit2D[] upHits = Physics2D.RaycastAll(vertex, up, 500.0f, LayerMask.GetMask("Points"));
+                SetMarkForCollection(upHits);
 
-                RaycastHit2D[] points2 = Physics2D.RaycastAll(vertex, direction2, 500.0f, LayerMask.GetMask("Points"));
-                SetMarkForCollection(points2);
+                RaycastHit2D[] downHits = Physics2D.RaycastAll(vertex, down, 500.0f, LayerMask.GetMask("Points"));
+                SetMarkForCollection(downHits);
             }
         }
 

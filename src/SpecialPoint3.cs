@@ -219,7 +219,7 @@ namespace Hexagon
             _pulse1Spline = point.transform.Find("base/Pulse1").GetComponent<SpriteRenderer>();
             _pulse2Spline = point.transform.Find("base/Pulse2").GetComponent<SpriteRenderer>();
             _diamondAnimatie = point.transform.Find("base/Animatie/DiamondAnimatie").gameObject;
-            SpriteRenderer[] diamondSpline = _diamondAnimatie.GetComponentsInChildren<SpriteRenderer>();
+            SpriteRenderer[] diamondAnimatieSprites = _diamondAnimatie.GetComponentsInChildren<SpriteRenderer>();
             _colorSpline.transform.localScale = new Vector3(0.65f, 0.65f, 0.65f);
             _outlineSpline.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
             _shineSpline.transform.localScale = new Vector3(0.65f, 0.65f, 0.65f);
@@ -234,8 +234,8 @@ namespace Hexagon
             _fadeSpline.color = new Color(1, 1, 1, 0.5f);
             _pulse1Spline.color = GetFillColor();
             _pulse2Spline.color = GetFillColor();
-            for (int i = 0; i < diamondSpline.Length; i++)
-                diamondSpline[i].color = GetFillColor();
+            for (int i = 0; i < diamondAnimatieSprites.Length; i++)
+                diamondAnimatieSprites[i].color = GetFillColor();
         }
     }
 }

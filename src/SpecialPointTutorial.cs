@@ -62,9 +62,9 @@ namespace Hexagon
         /// </summary>
         private void EventManager_OnLevel_Start_Playing()
         {
-            float topOfScreen = tile.transform.position.y + 6f;
+            float y = tile.transform.position.y + 6f;
 
-            LeanTween.moveY(_guide, topOfScreen, 1.0f).setDelay(0.5f).setEase(LeanTweenType.easeOutBack);
+            LeanTween.moveY(_guide, y, 1.0f).setDelay(0.5f).setEase(LeanTweenType.easeOutBack);
             LeanTween.scale(_tutorialHand, Vector3.one, 1.0f).setDelay(0.8f).setEase(LeanTweenType.easeInOutBack);
         }
 
@@ -90,9 +90,9 @@ namespace Hexagon
         {
             if (tile == this.tile)
             {
-                float topOfScreen = this.tile.transform.position.y + 8.5f;
+                float y = this.tile.transform.position.y + 8.5f;
 
-                LeanTween.moveY(_guide, topOfScreen, 0.5f).setDelay(0f).setEase(LeanTweenType.easeOutCubic);
+                LeanTween.moveY(_guide, y, 0.5f).setDelay(0f).setEase(LeanTweenType.easeOutCubic);
                 if (_amountRotates == 0)
                 {
                     _guide.GetComponent<Guide>().SpeakLeft("Great! Now connect all 6 blue points and receive a special point!", Vector3.one);
