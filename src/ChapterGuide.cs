@@ -19,7 +19,7 @@ namespace Hexagon
         public override void Start()
         {
             base.Start();
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             // Subscriptions are never removed, so this object must outlive every level it reacts
             // to.
             this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
@@ -53,7 +53,7 @@ namespace Hexagon
         {
             // Only a tap on this overlay's own object closes the balloon; taps elsewhere are
             // ignored.
-            if (gesture.pickedObject == base.gameObject)
+            if (gesture.pickedObject == this.gameObject)
             {
                 this._guidechapter.GetComponent<Guide>().CloseBalloon();
             }
@@ -61,12 +61,12 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Ended()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             // The guide is instantiated per level, so it is destroyed here to avoid piling up
             // copies across levels.
             Destroy(this._guidechapter);
@@ -74,10 +74,10 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Stop_Creating_Level()
         {
-            base.gameObject.SetActive(true);
+            this.gameObject.SetActive(true);
             // Assumes currentLevelConfig and its chapter are set once creation has finished.
             this._guidechapter = Instantiate(this.levelManager.currentLevelConfig.GetChapter().Guide);
-            this._guidechapter.transform.parent = base.gameObject.transform;
+            this._guidechapter.transform.parent = this.gameObject.transform;
             this._guidechapter.transform.localPosition = Vector3.zero;
             this._guidechapter.transform.localScale = Vector3.one;
             this.SetSortingLayer("PowerCards", this._guidechapter);
@@ -91,7 +91,7 @@ namespace Hexagon
         {
             if (go == null)
             {
-                go = base.gameObject;
+                go = this.gameObject;
             }
 
             foreach (Transform child in go.transform)

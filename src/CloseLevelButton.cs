@@ -11,7 +11,7 @@ namespace Hexagon
         public override void Start()
         {
             base.Start();
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             OnClickHandler = this.OnClick_OpenLevelStopScreen;
             this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
             this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
@@ -29,17 +29,17 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Stop_Creating_Level()
         {
-            base.gameObject.SetActive(true);
+            this.gameObject.SetActive(true);
         }
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
 
         private void EventManager_OnLevel_Ended()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
     }
 }

@@ -226,7 +226,7 @@ namespace Hexagon
 
 		protected override void OnEnable ()
 		{
-			base.SkinPath = "Prefabs/Tiles/Default";
+			this.SkinPath = "Prefabs/Tiles/Default";
 		}
 
 		public string getDescription()

@@ -139,8 +139,8 @@ namespace Hexagon
 
 		protected override void OnEnable ()
 		{
-			base.Type = Tile.Type.Default;
-			base.SkinPath = "Prefabs/Tiles/Default";
+			this.Type = Tile.Type.Default;
+			this.SkinPath = "Prefabs/Tiles/Default";
 		}
 	}
 }

@@ -109,7 +109,7 @@ namespace Hexagon
 			this._isAnimating = true;
 			// Viewport y 0 is the bottom edge, so this slides the header down to cover the screen.
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
 			{
 				this._isAnimating = false;
 				this._isClosed = true;
@@ -134,7 +134,7 @@ namespace Hexagon
 			this.ShowLoader();
 			this.screenManager.ToggleLevelEndScreen(false);
 			// Started by name so it can be matched with StopCoroutine by name.
-			base.StartCoroutine("BuildRetryLevel");
+			this.StartCoroutine("BuildRetryLevel");
 		}
 
 		private IEnumerator BuildRetryLevel()
@@ -148,7 +148,7 @@ namespace Hexagon
 
 		public void BackToLevelSelect()
 		{
-			base.StartCoroutine("AnimateBackToLevelSelect");
+			this.StartCoroutine("AnimateBackToLevelSelect");
 		}
 
 		void OnPromptedForRating()
@@ -178,7 +178,7 @@ namespace Hexagon
 			this.levelManager.DestroyCurrentLevel();
 			yield return new WaitForSeconds(0.1f);
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
 			{
 				this.screenManager.levelSelect.UpdateGuide();
 				this._isAnimating = false;
@@ -208,7 +208,7 @@ namespace Hexagon
 			this._introScreen.transform.localPosition = new Vector3(0, 0, -50);
 			this._introScreen.SetActive(false);
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
 			{
 				// Cancels every running tween, including the hover and heart loops elsewhere, once
 				// the header covers the screen.
@@ -226,7 +226,7 @@ namespace Hexagon
 			this.SetSizeAndPosition();
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
 			{
 				this.screenManager.levelSelect.UpdateGuide();
 				this._isAnimating = false;
@@ -248,7 +248,7 @@ namespace Hexagon
 				this.Shop.SetActive(false);
 				this._isAnimating = true;
 				Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0f, 5f));
-				LeanTween.moveY(base.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
+				LeanTween.moveY(this.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
 				{
 					LeanTween.cancelAll(true);
 					this._isAnimating = false;
@@ -289,7 +289,7 @@ namespace Hexagon
 			this.eventManager.OnLevel_Start_Playing -= this.EventManager_OnLevel_Start_Playing;
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
 			{
 				this._isAnimating = false;
 				this._isClosed = false;
@@ -306,7 +306,7 @@ namespace Hexagon
 			this.levelManager.setPause(true);
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.CloseSpeed).setEase(this.CloseEasing).setOnComplete(() =>
 			{
 				this._isAnimating = false;
 				this._isClosed = true;
@@ -319,7 +319,7 @@ namespace Hexagon
 			this.levelManager.setPause(false);
 			this._isAnimating = true;
 			Vector3 topCenter = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1f, 5f));
-			LeanTween.moveY(base.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
+			LeanTween.moveY(this.gameObject, topCenter.y, this.OpenSpeed).setEase(this.OpenEasing).setOnComplete(() =>
 			{
 				this._isAnimating = false;
 				this._isClosed = false;

@@ -9,7 +9,7 @@ namespace Hexagon
         public override void Start()
         {
             base.Start();
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
             this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
             this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
@@ -17,17 +17,17 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Ended()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
 
         private void EventManager_OnLevel_Stop_Creating_Level()
         {
-            base.gameObject.SetActive(true);
+            this.gameObject.SetActive(true);
             // "Level007" becomes "Trial 7"; a name with only zeros after "Level" would give "Trial
             // " with no number.
             this.levelText.text = "Trial " + this.levelManager.currentLevel.name.Replace("Level", string.Empty).TrimStart('0');

@@ -17,21 +17,21 @@ namespace Hexagon
         public override void Start()
         {
             base.Start();
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
             this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
         }
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this._isVisible = false;
             this.SetPosition();
         }
 
         private void EventManager_OnLevel_Stop_Creating_Level()
         {
-            base.gameObject.SetActive(true);
+            this.gameObject.SetActive(true);
             this._isVisible = true;
             this.SetPosition();
 

@@ -29,8 +29,8 @@ namespace Hexagon
 
 		protected override void OnEnable ()
 		{
-			base.Type = Tile.Type.Locked;
-			base.SkinPath = "Prefabs/Tiles/Locked";
+			Type = Tile.Type.Locked;
+			SkinPath = "Prefabs/Tiles/Locked";
 		}
 	}
 }

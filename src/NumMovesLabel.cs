@@ -18,7 +18,7 @@ namespace Hexagon
             base.Start();
             this.Hand.SetActive(false);
             this.Clock.SetActive(false);
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
             this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
             this.eventManager.OnLevel_Ended += this.EventManager_OnLevel_Ended;
@@ -29,7 +29,7 @@ namespace Hexagon
         {
             // Text updates are delayed 0.1 s, presumably so the level's count is already changed
             // when it is read.
-            base.Invoke("SetAmount", 0.1f);
+            this.Invoke("SetAmount", 0.1f);
         }
 
         private void EventManager_OnTile_MoveUsed(Tile tile, float amount)
@@ -39,12 +39,12 @@ namespace Hexagon
             if ((BaseLevel.NumMovesType.Time == this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numSeconds == 11) || (BaseLevel.NumMovesType.Moves == this.levelManager.currentLevel.movesType && this.levelManager.currentLevel.numMoves == 4))
             {
                 
-                base.GetComponentInChildren<ParticleSystem>().Play();
+                this.GetComponentInChildren<ParticleSystem>().Play();
                 
                 audioManager.PlaySFX(audioManager.WarningMoves, 0f);
             }
 
-            base.Invoke("SetAmount", 0.1f);
+            this.Invoke("SetAmount", 0.1f);
         }
 
         private void SetAmount()
@@ -63,7 +63,7 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Start_Destroying_Level()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this.GetComponentInChildren<ParticleSystem>(true).Stop();
             this.GetComponentInChildren<ParticleSystem>(true).Clear();
             this.UpdatePosition();
@@ -75,7 +75,7 @@ namespace Hexagon
 
         private void EventManager_OnLevel_Stop_Creating_Level()
         {
-            base.gameObject.SetActive(true);
+            this.gameObject.SetActive(true);
             this.UpdatePosition();
 
             if (this.levelManager.currentLevel.movesType == BaseLevel.NumMovesType.Moves)
@@ -87,12 +87,12 @@ namespace Hexagon
                 this.StartCoroutine("UpdateTime");
             }
 
-            base.Invoke("SetAmount", 0.1f);
+            this.Invoke("SetAmount", 0.1f);
         }
 
         private void EventManager_OnLevel_Ended()
         {
-            base.gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
             this.GetComponentInChildren<ParticleSystem>(true).Stop();
             this.GetComponentInChildren<ParticleSystem>(true).Clear();
         }
@@ -123,8 +123,8 @@ namespace Hexagon
                     this.Clock.SetActive(true);
                 }
 
-                base.GetComponentInChildren<ParticleSystem>(true).Stop();
-                base.GetComponentInChildren<ParticleSystem>(true).Clear();
+                this.GetComponentInChildren<ParticleSystem>(true).Stop();
+                this.GetComponentInChildren<ParticleSystem>(true).Clear();
             }
         }
     }

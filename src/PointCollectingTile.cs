@@ -318,8 +318,8 @@ namespace Hexagon
 
     protected override void OnEnable ()
     {
-      base.Type = Tile.Type.PointCollecting;
-      base.SkinPath = "Prefabs/Tiles/PointCollecting";
+      this.Type = Tile.Type.PointCollecting;
+      this.SkinPath = "Prefabs/Tiles/PointCollecting";
     }
   }
 }

@@ -18,7 +18,7 @@ namespace Hexagon
 		public override void Start()
 		{
 			base.Start();
-			base.gameObject.SetActive(false);
+			this.gameObject.SetActive(false);
 			this.eventManager.OnLevel_Stop_Creating_Level += this.EventManager_OnLevel_Stop_Creating_Level;
 			this.eventManager.OnLevel_Start_Destroying_Level += this.EventManager_OnLevel_Start_Destroying_Level;
 			this.eventManager.OnScore_Added += this.EventManager_OnScore_Added;
@@ -30,9 +30,9 @@ namespace Hexagon
 			this._addScore += score;
 			// Only one counting coroutine runs; new points are added to the pending amount it is
 			// already draining.
-			if (!this._isCounting && base.gameObject.activeInHierarchy && base.gameObject.activeSelf)
+			if (!this._isCounting && this.gameObject.activeInHierarchy && this.gameObject.activeSelf)
 			{
-				base.StartCoroutine(this.ShowNextScore());
+				this.StartCoroutine(this.ShowNextScore());
 			}
 		}
 
@@ -78,7 +78,7 @@ namespace Hexagon
 
 		private void EventManager_OnLevel_Stop_Creating_Level()
 		{
-			base.gameObject.SetActive(true);
+			this.gameObject.SetActive(true);
 			this.scoreText.text = "0";
 			this._totalScore = 0;
 		}
@@ -96,7 +96,7 @@ namespace Hexagon
 			this._isCounting = false;
 			this._totalScore = 0;
 			this._addScore = 0;
-			base.gameObject.SetActive(false);
+			this.gameObject.SetActive(false);
 		}
 	}
 }

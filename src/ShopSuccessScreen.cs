@@ -24,14 +24,14 @@ namespace Hexagon
         {
             GROWManager.Instance.HideLoader();
             // The screen destroys itself when closed, so each purchase makes a new one.
-            Destroy(base.gameObject);
+            Destroy(gameObject);
             FindObjectOfType<Header>().CloseShop();
         }
 
         public void Init(PurchasableVirtualItem item)
         {
             // Sized to the camera in the same way as the level start screen.
-            base.transform.localScale = Vector3.one * (Camera.main.orthographicSize / 10f);
+            transform.localScale = Vector3.one * (Camera.main.orthographicSize / 10f);
             tenPack.SetActive(false);
             fiftyPack.SetActive(false);
             hundredPack.SetActive(false);

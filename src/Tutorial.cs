@@ -62,7 +62,7 @@ namespace Hexagon
 
 		protected override void OnEnable ()
 		{
-			base.SkinPath = "Prefabs/Tiles/Default";
+			this.SkinPath = "Prefabs/Tiles/Default";
 		}
 	}
 }
