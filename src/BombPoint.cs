@@ -147,7 +147,7 @@ namespace Hexagon
 
             if (Application.isPlaying)
             {
-                eventManager.OnTile_MoveUsed += Instance_OnTile_MoveUsed;
+                eventManager.OnTile_MoveUsed += EventManager_OnTile_MoveUsed;
                 SetCreateAnimation(typeof(DefaultPointCreateAnimation));
                 SetCreateDelay(0f);
                 SetCollectAnimation(typeof(BombPointCollectAnimation));
@@ -256,7 +256,7 @@ namespace Hexagon
         /// </summary>
         public override void RemoveEvents(EventManager eManager)
         {
-            eManager.OnTile_MoveUsed -= Instance_OnTile_MoveUsed;
+            eManager.OnTile_MoveUsed -= EventManager_OnTile_MoveUsed;
 
             base.RemoveEvents(eManager);
         }
@@ -278,7 +278,7 @@ namespace Hexagon
             }
         }
 
-        private void Instance_OnTile_MoveUsed(Tile tile, float amount)
+        private void EventManager_OnTile_MoveUsed(Tile tile, float amount)
         {
             // Take into consideration I split bomb amount and current amount, when between levels
             // scene reloads, those properties are set to default and new logic will be broken

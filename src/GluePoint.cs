@@ -104,7 +104,7 @@ namespace Hexagon
                 this.SetCollectDelay(0.0f);     
                 
                 // Skipped outside play mode, so editor previews never hook into rotation events.
-                eventManager.OnTile_StartRotate += Instance_OnTile_StartRotate;                            
+                eventManager.OnTile_StartRotate += EventManager_OnTile_StartRotate;                            
             }
         }
 
@@ -114,9 +114,9 @@ namespace Hexagon
         /// </summary>
         public override void RemoveEvents(EventManager eManager)
         {
-            eManager.OnTile_StartRotate -= Instance_OnTile_StartRotate;
-            eManager.OnTile_UpdateRotate -= Instance_OnTile_UpdateRotate;
-            eManager.OnTile_StopRotate -= Instance_OnTile_StopRotate;
+            eManager.OnTile_StartRotate -= EventManager_OnTile_StartRotate;
+            eManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
+            eManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
             eManager.OnPoint_Begin_Creating -= EventManager_OnPoint_Begin_Creating;
 
             base.RemoveEvents(eManager);
@@ -126,7 +126,7 @@ namespace Hexagon
         /// <summary>
         /// Fires for every tile; only the tile holding this piece is acted on.
         /// </summary>
-        void Instance_OnTile_StartRotate(Tile tile, float amount)
+        void EventManager_OnTile_StartRotate(Tile tile, float amount)
         {
             if (tile == this.point.tile)
             {
@@ -134,11 +134,11 @@ namespace Hexagon
 
                 // Removing before adding keeps a handler from being attached twice if StartRotate
                 // fires again before StopRotate.
-                eventManager.OnTile_UpdateRotate -= Instance_OnTile_UpdateRotate;
-                eventManager.OnTile_StopRotate -= Instance_OnTile_StopRotate;
+                eventManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
+                eventManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
 
-                eventManager.OnTile_UpdateRotate += Instance_OnTile_UpdateRotate;
-                eventManager.OnTile_StopRotate += Instance_OnTile_StopRotate;
+                eventManager.OnTile_UpdateRotate += EventManager_OnTile_UpdateRotate;
+                eventManager.OnTile_StopRotate += EventManager_OnTile_StopRotate;
 
 
 
@@ -168,12 +168,12 @@ namespace Hexagon
         /// Matches against the stored tile rather than the piece's current tile, so cleanup still
         /// happens if the piece moved during the turn.
         /// </summary>
-        void Instance_OnTile_StopRotate(Tile tile, float amount)
+        void EventManager_OnTile_StopRotate(Tile tile, float amount)
         {
             if (tile == _tile)
             {
-                eventManager.OnTile_UpdateRotate -= Instance_OnTile_UpdateRotate;
-                eventManager.OnTile_StopRotate -= Instance_OnTile_StopRotate;
+                eventManager.OnTile_UpdateRotate -= EventManager_OnTile_UpdateRotate;
+                eventManager.OnTile_StopRotate -= EventManager_OnTile_StopRotate;
 
                 TileRotation tileRotation = tile.GetComponent<TileRotation>();
                 if (tileRotation)
@@ -196,7 +196,7 @@ namespace Hexagon
         /// Rebuilds the line each frame from the piece to the tile centre, since both move while
         /// the tile turns.
         /// </summary>
-        void Instance_OnTile_UpdateRotate(Tile tile, float amount)
+        void EventManager_OnTile_UpdateRotate(Tile tile, float amount)
         {
             if (tile == this.point.tile)
             {                                               
