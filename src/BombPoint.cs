@@ -237,7 +237,7 @@ namespace Hexagon
             _candle.transform.localScale = Vector3.one;
             _text.gameObject.transform.localPosition = new Vector3(0f, -1.6f, -2f);
             _text.gameObject.transform.localScale = Vector3.one * 0.09f;
-            _flame.transform.localPosition = new Vector3(0f, 1.4f, 0f);
+            _flame.transform.localPosition = _initFlamePosition;
             _fadeSpline.transform.localScale = Vector3.zero;
             _pulse1Spline.transform.localScale = Vector3.zero;
             _pulse2Spline.transform.localScale = Vector3.zero;
